@@ -383,8 +383,8 @@ namespace MotionCapture2010
 
         public double MCAP_BufferLengthSecs
         {
-            get { return 0; }
-            set { }
+            get { return _MCAP_BufferLengthSecs; }
+            set { _MCAP_BufferLengthSecs = value; }
         }
         public void MCAP_SaveBuffer(double fromTimeMSecs, double lengthMSecs)
         {
@@ -456,9 +456,7 @@ namespace MotionCapture2010
                     return RetVal;
                 }
 
-                // The property text still carries the "~magic" suffix after the split, so a case
-                // label only matches when its own text includes that suffix.
-                string property = parts[1];
+                string property = parts[1].ToLower().Replace("~magic", "");
                 int o1red = 0;
                 int o2green = 0;
                 int o3blue = 0;
@@ -540,11 +538,10 @@ namespace MotionCapture2010
                         l3 = lastbrightness;
                         RetVal = axVideoCapX1.GetVideoProcAmpValueRange(0, ref l1, ref l2, ref o1red, ref o2green);
                         break;
-                    // RetVal is not set here, so a successful brightness set still returns -1. The
-                    // gamma and contrast sets return 0.
                     case "setbrightnessrange":
                         axVideoCapX1.SetVideoProcAmp(0, l1);
                         lastbrightness = l1;
+                        RetVal = 0;
                         break;
                     case "getgammarange":
                         l3 = lastgamma;
@@ -657,15 +654,15 @@ namespace MotionCapture2010
         }
 
         /// <summary>
-        /// startMS and endMS are passed to RecompressEx unchanged, even though the local names say
-        /// seconds. The hang timer, cancel flag and progress are reset before trimIsActive is set,
+        /// startMS and endMS are converted to the seconds that RecompressEx takes, as the local
+        /// names say. The hang timer, cancel flag and progress are reset before trimIsActive is set,
         /// so the first progress tick sees a fresh state. Exceptions from RecompressEx are
         /// swallowed, which leaves trimIsActive true until a progress or completion event arrives.
         /// </summary>
         public void MCAP_TrimFile(string SrcFileName, string SrcAudioFile, string DestFileName, int startMS, int endMS)
         {
-            double startSec = startMS;
-            double endSec = endMS;
+            double startSec = startMS / 1000.0;
+            double endSec = endMS / 1000.0;
             // Closes any file open in the trim player before the recompress uses it.
             axVideoCapX2.PlayerClose();
             hungTrimTime = DateTime.Now.AddSeconds(TRIMTIMEOUTSECS);
