@@ -7,10 +7,8 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Linq;
 
-using MotionCaptureInterface;
 
 using VectorSpace;
-using Equin.ApplicationFramework;
 
 
 using CaptureControl;
@@ -52,8 +50,7 @@ namespace MotionControl
 				return;
 			}
 
-			// The "show all" command only toggles the flag; it can still be overridden to true
-			// below once a shape is selected.
+			// The "show all" command only toggles the flag.
 			if ( command.ToLower().Equals(Translate.translate("ShowAllDrawings").ToLower()) )
 			{
 				honorDrawingTimings = !honorDrawingTimings;
@@ -65,7 +62,8 @@ namespace MotionControl
 
 			// Any per-shape timing command turns timing back on, otherwise the new start and end
 			// moments would have no visible effect.
-			honorDrawingTimings = true;
+			if ( !command.ToLower().Equals(Translate.translate("ShowAllDrawings").ToLower()) )
+				honorDrawingTimings = true;
 			if ( command.ToLower().Equals(Translate.translate("ShowDrawingNow").ToLower()) )
 			{
 				selectedShape.SetStartMoment((float)(axMotionPlayer1.MPL_GetPos()));
