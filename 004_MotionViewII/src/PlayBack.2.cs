@@ -13,12 +13,10 @@ using DataCollectorInterface;
 using DataCollector;
 using CaptureControl;
 using VectorSpace;
-using PictureForm;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using C1.Win.C1Ribbon;
 using ICloudProvider;
-using ResourceManager;
 
 
 namespace MotionViewII
@@ -228,9 +226,8 @@ namespace MotionViewII
             }
 
             String Ext = Path.GetExtension(origName);
-            // The comparison lower-cases only the new extension, so an original upper-case
-            // extension never matches and is always appended again.
-            if (!Path.GetExtension(newName).ToLower().Equals(Ext))
+            // Both extensions are compared lower-cased, so "take" gets the original ".AVI" once.
+            if (!Path.GetExtension(newName).ToLower().Equals(Ext.ToLower()))
                 newName += Ext;
             // A case-only change is treated as done, because on Windows the move would target the
             // same file.

@@ -17,9 +17,7 @@ using System.Media;
 using System.Net.Sockets;
 using VIDEOCAPXLib;
 using MotionControl;
-using MotionViewII.Properties;
 using System.Resources;
-using AxVIDGRABLib;
 using C1.Win.C1Ribbon;
 using DataCollectorInterface;
 using IPCameraSelector;
@@ -245,7 +243,7 @@ namespace MotionViewII
                 string  st3;
 
                 // specify default folder
-                st3 = Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles)) + "VideosForAnalysis";
+                st3 = Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "/") + "VideosForAnalysis";
                 if (rebrandingFolder.ToLower().Contains("ecoach"))
                 {
                     st3 = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\OSCVideoFiles";
@@ -643,7 +641,7 @@ namespace MotionViewII
 
                     // A one-millisecond timer fires killTimer_Tick as soon as the message loop
                     // runs, after this load handler has returned.
-                    System.Windows.Forms.Timer killTimer = new System.Windows.Forms.Timer();
+                    killTimer = new System.Windows.Forms.Timer();
                     killTimer.Interval = (1);
                     killTimer.Tick += new EventHandler(killTimer_Tick);
                     killTimer.Enabled = true;
@@ -717,9 +715,7 @@ namespace MotionViewII
 
                 adjustSplitters();
 
-                // The check uses "Captured videos" and the call uses "Captured Videos". These
-                // match only because Windows paths are case-insensitive.
-                if (thumbMaker.ActiveFolder == "" && Directory.Exists(rootFolder + @"\Captured videos"))
+                if (thumbMaker.ActiveFolder == "" && Directory.Exists(rootFolder + @"\Captured Videos"))
                     updateThumbList(rootFolder + @"\Captured Videos", false);
 
             }

@@ -5,7 +5,6 @@ using MotionControl;
 using System.Runtime;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using DataConnectorInterface;
 using DataCollector;
 using ThumbList;
 
