@@ -158,6 +158,7 @@ namespace MotionControl
 			this.useHWAccelerationToolStripMenuItem,
 			this.QuicktimeHack});
 			this.Deint.CheckOnClick = true;
+			this.Deint.Click += new System.EventHandler(this.repaint_Click);
 			this.useHWAccelerationToolStripMenuItem.CheckOnClick = true;
 			this.useHWAccelerationToolStripMenuItem.Checked = true;
 			this.useHWAccelerationToolStripMenuItem.Click += new System.EventHandler(this.useHWAccelerationToolStripMenuItem_Click);

@@ -267,7 +267,8 @@ namespace MotionControl
 				if (originalImage != null)
 				{
 					PointF[] corners = flipVideoToolStripMenuItem.Checked ? new[] { new PointF(f.Width, 0), new PointF(0, 0), new PointF(f.Width, f.Height) } : new[] { new PointF(0, 0), new PointF(f.Width, 0), new PointF(0, f.Height) };
-					g.DrawImage(originalImage, corners);
+					using (Image shown = Deint.Checked ? deinterlace(originalImage) : null)
+						g.DrawImage(shown ?? originalImage, corners);
 				}
 				if (OverlayOpen)
 				{
@@ -294,6 +295,21 @@ namespace MotionControl
 			pictureBox1.Image = bmp;
 			if (old != null)
 				old.Dispose();
+		}
+
+		// each odd line of the frame repeats the even line above it
+		static Bitmap deinterlace(Image frame)
+		{
+			Bitmap b = new Bitmap(frame);
+			BitmapData d = b.LockBits(new Rectangle(Point.Empty, b.Size), ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
+			byte[] row = new byte[d.Stride];
+			for (int y = 1; y < b.Height; y += 2)
+			{
+				System.Runtime.InteropServices.Marshal.Copy(d.Scan0 + (y - 1) * d.Stride, row, 0, row.Length);
+				System.Runtime.InteropServices.Marshal.Copy(row, 0, d.Scan0 + y * d.Stride, row.Length);
+			}
+			b.UnlockBits(d);
+			return b;
 		}
 
 		SizeF frameSize()
@@ -585,6 +601,7 @@ namespace MotionControl
 			if (undockForm != null && FullScreen.Checked)
 			{
 				undockForm.FormBorderStyle = FormBorderStyle.None;
+				undockForm.Bounds = Screen.FromControl(undockForm).Bounds;	// as maximised, also where no window manager maximises
 				undockForm.WindowState = FormWindowState.Maximized;
 			}
 			DockEventEvent?.Invoke(this, !FullScreen.Checked);

@@ -142,19 +142,9 @@ namespace MotionViewII
             base.OnVisibleChanged(e);
         }
 
-        protected override void OnFormClosing(FormClosingEventArgs e)
-        {
-            if (Visible && e.CloseReason == CloseReason.UserClosing)
-            {
-                e.Cancel = true;
-                Hide();
-            }
-            base.OnFormClosing(e);
-        }
-
         private void DoneButton_Click(object sender, EventArgs e)
         {
-            Hide();
+            DialogResult = DialogResult.OK;
         }
 
         private void InitializeComponent()

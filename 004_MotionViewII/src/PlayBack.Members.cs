@@ -152,10 +152,11 @@ namespace MotionViewII
             return Path.Combine(rebrandingFolder, name);
         }
 
-        // read through a stream, as GDI+ under Mono does not map the program's "\" paths
+        // read through a stream (GDI+ under Mono does not map the program's "\" paths) into a bitmap, which Mono's controls draw
         static Image loadImage(string file)
         {
-            return Image.FromStream(new MemoryStream(File.ReadAllBytes(file)));
+            using (Image i = Image.FromStream(new MemoryStream(File.ReadAllBytes(file))))
+                return new Bitmap(i);
         }
 
         // the brand's pictures: logo, bottom image, icon and the record button
@@ -378,7 +379,9 @@ namespace MotionViewII
                 return;
             if (!url.ToLower().StartsWith("http"))
                 url = "http://" + url;
-            Process.Start(url + page);
+            logText("link", url + page);
+            try { Process.Start(url + page); }
+            catch (Exception ex) { logText("link", ex.Message); }
         }
 
         private void topRightLogoPicture_Click(object sender, EventArgs e)
@@ -393,7 +396,7 @@ namespace MotionViewII
 
         private void PlayBack_AboutEventEvent(object sender)
         {
-            string about = myBaseName + " " + RELEASEVERSION + "\n\n" + (regId.Length == RequiredREGIDLength ? licensedName + ": " + regId : Translate.no_license_detected);
+            string about = myBaseName + " " + RELEASEVERSION + "\n\n" + (regId.Length == RequiredREGIDLength ? (evalMode ? "" : licensedName + ": ") + regId : Translate.no_license_detected);
             if (evalMode)
                 about += "\n" + Translator.Translate.translate("TrialEnds") + " " + DemoStartTime.AddMinutes(20).ToShortTimeString();
             MessageBox.Show(about + "\n" + expirationMessage, myName);
