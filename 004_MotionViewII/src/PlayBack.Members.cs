@@ -912,12 +912,12 @@ namespace MotionViewII
                 UpdateStatus(Path.GetFileName(target));
         }
 
-        // each step of the main slider, the players' area becomes a frame of the new file
+        // each step of the main slider over [begin, end), the players' area becomes a frame of the new file
         void mergeVideos(string target)
         {
             int w = SplitBase.Width & ~1, h = SplitBase.Height & ~1;
             axVideoCapX1.SingleFrameOpen(target, w, h, Ucontrols[0].frameLenMS > 0 ? 1000 / Ucontrols[0].frameLenMS : 30);
-            for (int f = trackBar1.Minimum; f <= trackBar1.Maximum; f++)
+            for (int f = trackBar1.Minimum; f < trackBar1.Maximum; f++)
             {
                 trackBar1.Value = f;
                 trackBar1_Scroll(null, null);
