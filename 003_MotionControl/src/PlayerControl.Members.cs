@@ -200,15 +200,16 @@ namespace MotionControl
 			return new PlayControlFileInfoClass() { filename = currentVideoFile, startMoment = BeginFrame * frameLenMS / 1000, endMoment = EndFrame * frameLenMS / 1000 };
 		}
 
-		// a lesson is recompressed whole with the lesson profile; progress and end come from the trim events
+		// a lesson and its narration recompressed whole with the lesson profile; an unreadable lesson completes at once
 		public void CompressLesson(string lessonFileName, string outputFilename)
 		{
 			lessonOutput = outputFilename;
 			if (File.Exists(lessonProfile))
 				axMotionCapture1.MCAP_SilentWMVProfile = lessonProfile;
-			axMotionCapture1.MCAP_TrimFile(lessonFileName, "", outputFilename, 0, int.MaxValue);
-			if (!File.Exists(lessonFileName))
-				axMotionCapture1_TrimComplete(axMotionCapture1, EventArgs.Empty);
+			axMotionCapture1.MCAP_TrimFile(lessonFileName, lessonFileName + ".wav", outputFilename, 0, int.MaxValue);
+			using (MotionPlayer lesson = new MotionPlayer())
+				if (!lesson.MPL_Open(lessonFileName))
+					axMotionCapture1_TrimComplete(axMotionCapture1, EventArgs.Empty);
 		}
 
 		void axMotionCapture1_TrimProgress(object sender, EventArgs e)

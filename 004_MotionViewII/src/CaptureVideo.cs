@@ -144,7 +144,7 @@ namespace MotionViewII
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            if (Visible && e.CloseReason == CloseReason.UserClosing)
+            if (Visible && !Modal && e.CloseReason == CloseReason.UserClosing)
             {
                 e.Cancel = true;
                 Hide();
@@ -154,7 +154,7 @@ namespace MotionViewII
 
         private void DoneButton_Click(object sender, EventArgs e)
         {
-            Hide();
+            Close();
         }
 
         private void InitializeComponent()

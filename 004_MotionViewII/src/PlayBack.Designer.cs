@@ -493,6 +493,7 @@ namespace MotionViewII
 			this.AutoStepCheckBox.AutoSize = true;
 			this.controlsFlow.Controls.Add(this.AutoPlayCheckBox);
 			this.AutoPlayCheckBox.AutoSize = true;
+			this.AutoPlayCheckBox.Checked = true;
 			this.controlsFlow.Controls.Add(this.AudioOnOff);
 			this.AudioOnOff.AutoSize = true;
 			this.AudioOnOff.Checked = true;
@@ -524,7 +525,7 @@ namespace MotionViewII
 			this.panel9.Controls.Add(this.PlaybackCaptureBtn);
 			this.PlaybackCaptureBtn.Size = new Size(100, 26);
 			this.PlaybackCaptureBtn.BackColor = Color.LightGreen;
-			this.PlaybackCaptureBtn.Dock = DockStyle.Fill;
+			this.PlaybackCaptureBtn.Dock = DockStyle.Bottom;
 			this.PlaybackCaptureBtn.Click += new EventHandler(this.PlaybackCaptureBtn_Click);
 			this.controlsFlow.Controls.Add(this.CaptureTime);
 			this.CaptureTime.Size = new Size(100, 21);
@@ -554,7 +555,7 @@ namespace MotionViewII
 			this.panel6.Controls.Add(this.PauseLesson);
 			this.PauseLesson.Size = new Size(80, 26);
 			this.PauseLesson.Text = "||";
-			this.PauseLesson.Dock = DockStyle.Fill;
+			this.PauseLesson.Dock = DockStyle.Bottom;
 			this.PauseLesson.Enabled = false;
 			this.PauseLesson.Click += new EventHandler(this.PauseLesson_Click);
 			this.controlsFlow.Controls.Add(this.lessonLabel);

@@ -1244,7 +1244,7 @@ namespace MotionViewII
 
         private void CaptureTimer_Tick(object sender, EventArgs e)
         {
-            UpdateStatus(PlaybackCaptureBtn.Tag + " " + (DateTime.Now - recordingStarted).ToString(@"m\:ss"));
+            UpdateStatus(Translator.Translate.translate("recording_time") + " " + (DateTime.Now - recordingStarted).ToString(@"m\:ss"));
         }
 
         private void PlaybackCaptureBtn_Click(object sender, EventArgs e)
@@ -1255,6 +1255,7 @@ namespace MotionViewII
         private void ConfigButton_Click(object sender, EventArgs e)
         {
             CaptureVideo.ShowDialog(this);
+            PreviewLive_CheckedChanged(sender, e);
         }
 
         private void PreviewLive_CheckedChanged(object sender, EventArgs e)
