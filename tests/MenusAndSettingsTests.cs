@@ -153,6 +153,7 @@ public class MenusAndSettingsTests : ProgramTest
         {
             PlayBack pb = Start(user, clip);
             PlayerControl p = pb.Ucontrols[0], p2 = pb.Ucontrols[1];
+            F<CheckBox>(pb, "PlayPause").Checked = false;   // Auto Play started it
             PictureBox picture = F<PictureBox>(p, "pictureBox1");
             Func<Color[]> row = () => { Bitmap b = (Bitmap)picture.Image; return Enumerable.Range(0, 2 * b.Width).Select(i => b.GetPixel(i % b.Width, b.Height / 2 + 3 + i / b.Width)).ToArray(); };
             Color[] plain = row();

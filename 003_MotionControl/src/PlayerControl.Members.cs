@@ -106,7 +106,7 @@ namespace MotionControl
 		public CaptureControl.CaptureControl captureCtl
 		{
 			get { return _captureCtl; }
-			set { _captureCtl = value; initCaptureControl(); }
+			set { if (_captureCtl == value) return; _captureCtl = value; initCaptureControl(); }
 		}
 		public string currentVideoFile { get { return axMotionPlayer1.MPL_videoFileName; } }
 		public int numFrames { get { return axMotionPlayer1.MPL_NumFrames; } }
