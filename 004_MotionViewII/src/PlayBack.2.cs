@@ -226,7 +226,7 @@ namespace MotionViewII
             }
 
             String Ext = Path.GetExtension(origName);
-            // Both extensions are compared lower-cased, so "take" gets the original ".AVI" once.
+            // Both extensions are compared lower-cased: "take" gets the original ".AVI", "take.AVI" keeps its one.
             if (!Path.GetExtension(newName).ToLower().Equals(Ext.ToLower()))
                 newName += Ext;
             // A case-only change is treated as done, because on Windows the move would target the

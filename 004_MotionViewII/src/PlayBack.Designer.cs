@@ -208,7 +208,7 @@ namespace MotionViewII
 			this.PreviewContainerPanel.Dock = DockStyle.Left;
 			this.PreviewContainerPanel.Width = 180;
 			this.navFlow.Dock = DockStyle.Top;
-			this.navFlow.Height = 60;
+			this.navFlow.Height = 90;
 			this.camTable.ColumnCount = 2;
 			this.camTable.RowCount = 4;
 			this.camTable.Dock = DockStyle.Bottom;
@@ -442,7 +442,7 @@ namespace MotionViewII
 			this.FileForward.Text = ">";
 			this.FileForward.Click += new EventHandler(this.FileForward_Click);
 			this.navFlow.Controls.Add(this.ViewRecordings);
-			this.ViewRecordings.Size = new Size(78, 24);
+			this.ViewRecordings.Size = new Size(110, 24);
 			this.ViewRecordings.Click += new EventHandler(this.ViewRecordings_Click);
 			this.navFlow.Controls.Add(this.FilterThumbs);
 			this.FilterThumbs.AutoSize = true;

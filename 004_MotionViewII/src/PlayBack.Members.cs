@@ -553,7 +553,7 @@ namespace MotionViewII
         {
             if (fileSystemWatcher1 == null || string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
                 return;
-            fileSystemWatcher1.Path = folder;
+            fileSystemWatcher1.Path = Path.GetFullPath(folder);
             fileSystemWatcher1.EnableRaisingEvents = true;
         }
 
@@ -596,13 +596,13 @@ namespace MotionViewII
         string[] videoFolders()
         {
             return new[] { rootFolder }.Concat(Directory.GetDirectories(rootFolder, "*", SearchOption.AllDirectories)
-                .Where(d => !d.StartsWith(thumbMaker.ThumbnailFolder)).OrderBy(d => d, StringComparer.OrdinalIgnoreCase)).ToArray();
+                .Where(d => !Path.GetFullPath(d).StartsWith(Path.GetFullPath(thumbMaker.ThumbnailFolder))).OrderBy(d => d, StringComparer.OrdinalIgnoreCase)).ToArray();
         }
 
         void stepFolder(int step)
         {
             string[] folders = videoFolders();
-            int i = Array.FindIndex(folders, f => string.Equals(f, thumbMaker.ActiveFolder, StringComparison.OrdinalIgnoreCase));
+            int i = thumbMaker.ActiveFolder == "" ? -1 : Array.FindIndex(folders, f => string.Equals(Path.GetFullPath(f), Path.GetFullPath(thumbMaker.ActiveFolder), StringComparison.OrdinalIgnoreCase));
             updateThumbList(folders[Math.Max(0, Math.Min(folders.Length - 1, i + step))], false);
         }
 

@@ -11,8 +11,8 @@ namespace ThumbList
 {
     // The clips of the active folder, one thumbnail each, with the menu the program gives them;
     // showCam1Only hides the cam2-cam8 siblings of a cam1 clip.
-    // Thumbnails are kept in ThumbnailFolder; a viewer-only list makes none and shows a blank frame
-    // where none is kept.
+    // Thumbnails (each clip's first frame) are kept in ThumbnailFolder; a viewer-only list makes none
+    // and shows a blank frame where none is kept.
     public class ThumbList : UserControl
     {
         public class ThumbListEventArgs : EventArgs
@@ -41,6 +41,7 @@ namespace ThumbList
         private ListView list;
         private ImageList images;
         private ContextMenuStrip menu;
+        private AxVIDEOCAPXLib.AxVideoCapX grabber;
         private IContainer components;
 
         public ThumbList(string thumbnailFolder, string title)
@@ -95,6 +96,16 @@ namespace ThumbList
                 g.Clear(Color.DimGray);
             if (!viewerOnly)
             {
+                // the clip's first frame from the player library
+                try
+                {
+                    grabber.PlayerOpen(clip);
+                    using (Image frame = grabber.GrabFrame())
+                    using (Graphics g = Graphics.FromImage(blank))
+                        g.DrawImage(frame, 0, 0, blank.Width, blank.Height);
+                }
+                catch (Exception) { }
+                grabber.PlayerClose();
                 Directory.CreateDirectory(Path.GetDirectoryName(thumb));
                 using (FileStream f = File.Create(thumb))
                     blank.Save(f, ImageFormat.Jpeg);
@@ -157,6 +168,8 @@ namespace ThumbList
             this.list = new ListView();
             this.images = new ImageList(this.components);
             this.menu = new ContextMenuStrip(this.components);
+            this.grabber = new AxVIDEOCAPXLib.AxVideoCapX();
+            this.components.Add(this.grabber);
             this.header.SuspendLayout();
             this.SuspendLayout();
             this.header.Controls.Add(this.titleLabel);
