@@ -15,7 +15,7 @@ using Xunit;
 /// <summary>
 /// The user at the keyboard: each modal window that opens is answered with the next answer, whose
 /// words name (by Name or caption) what to check, select or click; with no answer left it is closed.
-/// Seen keeps each window's caption and texts. A window is answered once it shows its controls (Mono makes a
+/// Seen keeps each window's caption and texts. A window is answered once it holds its controls (Mono makes a
 /// message box's buttons only when it is on screen).
 /// </summary>
 public sealed class User : IDisposable
@@ -28,7 +28,7 @@ public sealed class User : IDisposable
     public User(params string[][] answers)
     {
         this.answers = new Queue<string[]>(answers);
-        timer.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) if (f.Modal && f.Visible && f.Controls.Count > 0 && answered.Add(f)) Answer(f); };
+        timer.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) if (f.Modal && f.Controls.Count > 0 && answered.Add(f)) Answer(f); };
         timer.Start();
     }
 
