@@ -421,6 +421,16 @@ namespace MotionControl
 		#endregion
 
 		#region mouse
+		public bool noContextMenu;	// the context menu the next right click would open stays shut
+
+		protected override void WndProc(ref Message m)
+		{
+			if (m.Msg == 0x7B && noContextMenu)	// WM_CONTEXTMENU
+				noContextMenu = false;
+			else
+				base.WndProc(ref m);
+		}
+
 		void handleMouseDown(MouseEventArgs e)
 		{
 			MicroplayerSelectedEvent?.Invoke(this);

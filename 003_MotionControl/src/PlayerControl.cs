@@ -360,6 +360,9 @@ namespace MotionControl
 					vs.Settings.SineFrequency = 5;
 					vs.SetTool(ToolType.SineDown);
 					break;
+				case "image" :
+					vs.SetTool(ToolType.Image);
+					break;
 				default :
 					vs.SetTool(ToolType.None);
 					break;

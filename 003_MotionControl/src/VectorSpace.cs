@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace VectorSpace
 {
-	public enum ToolType { None, SelectShape, Line, Circle, Square, Angle, QuickAngle, Free, Polyline, PolyCurve, PolylineArrow, PolyCurveArrow, Text, TargetLeft, Porthole, SpotLight, LightMouseLeft, SineLeft, SineRight, SineUp, SineDown, SineEKGLeft, SineEKGRight, SineEKGUp, SineEKGDown }
+	public enum ToolType { None, SelectShape, Line, Circle, Square, Angle, QuickAngle, Free, Polyline, PolyCurve, PolylineArrow, PolyCurveArrow, Text, TargetLeft, Porthole, SpotLight, LightMouseLeft, Image, SineLeft, SineRight, SineUp, SineDown, SineEKGLeft, SineEKGRight, SineEKGUp, SineEKGDown }
 
 	public interface IEditableShape
 	{
@@ -49,6 +49,7 @@ namespace VectorSpace
 		public bool forceDistraction;
 		public IReadOnlyList<Shape> Shapes => shapes;
 		public bool PolyActive => active != null && active.ByClicks;
+		public string Picture { get; set; }	// the clip art the Image tool places
 
 		public float CurrentMoment
 		{
@@ -124,6 +125,7 @@ namespace VectorSpace
 			{
 				EndText();
 				active = Shape.Create(tool, Color, LineWidth);
+				if (active is PictureShape ps) ps.File = Picture;
 				active.Begin(last);
 				shapes.Add(active);
 			}

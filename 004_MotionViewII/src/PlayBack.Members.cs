@@ -102,6 +102,8 @@ namespace MotionViewII
         int slowMoTicks, captureTimeLimit, openDepth;
         DateTime recordingStarted;
         Point lastMouse;
+        bool panned;
+        string[] beforeStrip;   // what the players showed before the film strip
         bool previewsWereVisible;
         enum exportOption { showDialog, mergeAllVideos }
         #endregion
@@ -123,7 +125,7 @@ namespace MotionViewII
                 { TextButton, "text" }, { PolyButton, "polyline" }, { PolyArrowButton, "polylinearrow" }, { CurveButton, "polycurve" },
                 { CurveArrowButton, "polycurvearrow" }, { SineLeftButton, "sineleft" }, { SineRightButton, "sineright" }, { SineUpButton, "sineup" },
                 { SineDownButton, "sinedown" }, { PortButton, "porthole" }, { SpotLightButton, "spotlight" }, { TrakButton, "polyline" },
-                { ImageButton, "none" }, { ZoomButton, "none" } };
+                { ImageButton, "image" }, { ZoomButton, "none" } };
             Disposed += delegate
             {
                 if (thumbnailCreatorProc != null && !thumbnailCreatorProc.HasExited)
@@ -930,9 +932,12 @@ namespace MotionViewII
         #endregion
 
         #region film strips
-        // perClip frames of each clip, evenly spread over the marked range, one a player
-        void filmStrip(int perClip, params string[] clips)
+        // perClip frames of each of the first clips the players showed before the strip, evenly spread over the marked range, one a player
+        void filmStrip(int perClip, int clipCount)
         {
+            if (!processingFilmStrip)
+                beforeStrip = Ucontrols.Select((p, i) => i == 0 || showVidCheckboxes[i].Checked ? p.currentVideoFile : "").ToArray();
+            string[] clips = beforeStrip.Take(clipCount).ToArray();
             if (clips.Any(c => c == ""))
                 return;
             PlayPause.Checked = false;
@@ -953,24 +958,29 @@ namespace MotionViewII
 
         private void Film1x4_Click(object sender, EventArgs e)
         {
-            filmStrip(4, Ucontrols[0].currentVideoFile);
+            filmStrip(4, 1);
         }
 
         private void Film1x8_Click(object sender, EventArgs e)
         {
-            filmStrip(8, Ucontrols[0].currentVideoFile);
+            filmStrip(8, 1);
         }
 
         private void Film2x4_Click(object sender, EventArgs e)
         {
-            filmStrip(4, Ucontrols[0].currentVideoFile, Ucontrols[1].currentVideoFile);
+            filmStrip(4, 2);
         }
 
+        // the players show again what they showed before the strip
         private void FilmStripNone_Click(object sender, EventArgs e)
         {
             if (processingFilmStrip)
                 for (int i = 1; i < Ucontrols.Length; i++)
-                    showVidCheckboxes[i].Checked = false;
+                {
+                    showVidCheckboxes[i].Checked = beforeStrip[i] != "";
+                    if (beforeStrip[i] != "" && Ucontrols[i].currentVideoFile != beforeStrip[i])
+                        Ucontrols[i].OpenFile(beforeStrip[i]);
+                }
             processingFilmStrip = false;
             adjustSplitters();
             trackBar1_Scroll(null, null);
@@ -985,9 +995,18 @@ namespace MotionViewII
                 return;
             if (b == TrakButton)
                 AutoStepCheckBox.Checked = true;
+            // the Image tool places the clip art chosen here
+            if (b == ImageButton && imageofd.ShowDialog(this) != DialogResult.OK)
+            {
+                Step.Checked = true;
+                return;
+            }
             currentDrawingTool = tools[b];
             foreach (PlayerControl p in Ucontrols)
+            {
+                p.vs.Picture = imageofd.FileName;
                 p.setDrawingTool(currentDrawingTool);
+            }
             TellDCSomethingHasChanged();
         }
 
@@ -1007,24 +1026,32 @@ namespace MotionViewII
                 p.vs.ClearAll();
         }
 
+        // the active player's timing command; Reveal All Drawings stays checked while its timings are not honoured
+        void showHideDrawing(string command)
+        {
+            active.ShowHideDrawing(Translator.Translate.translate(command));
+            RevealAllDrawingsCB.Checked = !active.vs.TemporalRendering;
+        }
+
         private void ShowDrawingNow_Click(object sender, EventArgs e)
         {
-            active.ShowHideDrawing(Translator.Translate.translate("ShowDrawingNow"));
+            showHideDrawing("ShowDrawingNow");
         }
 
         private void HideDrawingNow_Click(object sender, EventArgs e)
         {
-            active.ShowHideDrawing(Translator.Translate.translate("HideDrawingNow"));
+            showHideDrawing("HideDrawingNow");
         }
 
         private void ShowDrawingAlways_Click(object sender, EventArgs e)
         {
-            active.ShowHideDrawing(Translator.Translate.translate("ShowDrawingAlways"));
+            showHideDrawing("ShowDrawingAlways");
         }
 
         private void RevealAllDrawingsCB_CheckedChanged(object sender, EventArgs e)
         {
-            active.ShowHideDrawing(Translator.Translate.translate("ShowAllDrawings"));
+            if (RevealAllDrawingsCB.Checked == active.vs.TemporalRendering)
+                showHideDrawing("ShowAllDrawings");
         }
 
         private void AlphaLevelSlider_Scroll(object sender, EventArgs e)
@@ -1083,15 +1110,16 @@ namespace MotionViewII
         {
             activeMicroPlayer = (PlayerControl)sender;
             lastMouse = e.Location;
-            if (ZoomButton.Checked)
-                activeMicroPlayer.zoom += e.Button == MouseButtons.Right ? -0.5 : 0.5;
+            // the right click that ends a shape or zooms out opens no context menu
+            activeMicroPlayer.noContextMenu = e.Button == MouseButtons.Right && (ZoomButton.Checked || activeMicroPlayer.vs.PolyActive);
+            panned = false;
         }
 
         // with the zoom tool, dragging pans the zoomed picture
         private void PlayBack_VideoMouseMoveEvent(object sender, MouseEventArgs e)
         {
             PlayerControl p = (PlayerControl)sender;
-            if (!ZoomButton.Checked || e.Button != MouseButtons.Left)
+            if (!ZoomButton.Checked || e.Button != MouseButtons.Left || (Math.Abs(e.X - lastMouse.X) <= 5 && Math.Abs(e.Y - lastMouse.Y) <= 5))
                 return;
             if (e.X < lastMouse.X - 5)
                 p.panVideoRight();
@@ -1102,11 +1130,14 @@ namespace MotionViewII
             else if (e.Y > lastMouse.Y + 5)
                 p.panVideoUp();
             lastMouse = e.Location;
+            panned = true;
         }
 
-        // with AutoStep, each mark made steps the players on
+        // with the zoom tool a click zooms in (a right click out); with AutoStep, each mark made steps the players on
         private void PlayBack_VideoMouseUpEvent(object sender, MouseEventArgs e)
         {
+            if (ZoomButton.Checked && !panned)
+                ((PlayerControl)sender).zoom += e.Button == MouseButtons.Right ? -0.5 : 0.5;
             if (AutoStepCheckBox.Checked && !isPlaying && !ZoomButton.Checked && e.Button == MouseButtons.Left)
             {
                 trackBar1.Value = Math.Min(trackBar1.Maximum, trackBar1.Value + AutoSkip.SelectedIndex + 1);
@@ -1122,7 +1153,8 @@ namespace MotionViewII
 
         private void PlayBack_NeedSelectToolEvent(object sender)
         {
-            SelectButton.Checked = true;
+            if (!ZoomButton.Checked)	// a double click with the zoom tool centres the picture
+                SelectButton.Checked = true;
         }
 
         private void PlayBack_KeyDown(object sender, KeyEventArgs e)
