@@ -19,6 +19,7 @@ public class ThumbsAndFilesTests : ProgramTest
     // the user right-clicks the clip's thumbnail and chooses the menu item
     static void Choose(PlayBack pb, string clip, string item)
     {
+        Pump(() => Shown(pb).Contains(clip));
         ListViewItem thumb = F<ListView>(Thumbs(pb), "list").Items.Cast<ListViewItem>().First(i => i.Text == clip);
         thumb.Selected = true;
         ContextMenuStrip menu = F<ContextMenuStrip>(Thumbs(pb), "menu");
