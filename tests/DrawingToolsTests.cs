@@ -47,6 +47,14 @@ public class DrawingToolsTests : ProgramTest
 
     static void Key(PlayBack pb, string what, EventArgs e) => Call(pb, "OnKey" + what, e);
 
+    // the clip in player 1, paused after Auto Play started it
+    PlayBack Paused(User user, string clip)
+    {
+        PlayBack pb = Start(user, clip);
+        F<CheckBox>(pb, "PlayPause").Checked = false;
+        return pb;
+    }
+
     static void Seek(PlayBack pb, int frame)
     {
         F<TrackBar>(pb, "trackBar1").Value = frame;
@@ -59,7 +67,7 @@ public class DrawingToolsTests : ProgramTest
         string clip = Clip25(150);
         using (User user = new User(trial, elite, User.Says("OK")))
         {
-            PlayBack pb = Start(user, clip);
+            PlayBack pb = Paused(user, clip);
             PlayerControl p = pb.Ucontrols[0];
             string[] tools = ("Line Arrow:PolylineArrow Box:Square Circle Angle QuickAngle Free Target:TargetLeft Poly:Polyline PolyArrow:PolylineArrow Curve:PolyCurve " +
                 "CurveArrow:PolyCurveArrow SineLeft SineRight SineUp SineDown Port:Porthole SpotLight Trak:Polyline").Split(' ');
@@ -94,7 +102,7 @@ public class DrawingToolsTests : ProgramTest
         string clip = Clip25(150);
         using (User user = new User(trial, elite))
         {
-            PlayBack pb = Start(user, clip);
+            PlayBack pb = Paused(user, clip);
             PlayerControl p = pb.Ucontrols[0];
             AskAboutPreset ask = F<AskAboutPreset>(pb, "askAboutPreset");  // shown twice, each time the user says OK
             ask.VisibleChanged += delegate { if (ask.Visible) ask.BeginInvoke((MethodInvoker)delegate { ask.DialogResult = DialogResult.OK; }); };
@@ -117,7 +125,7 @@ public class DrawingToolsTests : ProgramTest
         string clip = Clip25(150);
         using (User user = new User(trial, elite))
         {
-            PlayBack pb = Start(user, clip);
+            PlayBack pb = Paused(user, clip);
             PlayerControl p = pb.Ucontrols[0];
             Func<bool> shown = () => ((Bitmap)F<PictureBox>(p, "pictureBox1").Image).GetPixel(60, 40) is Color c && c.R > 200 && c.G < 60;
             Func<int, bool> at = f => { Seek(pb, f); return shown(); };
@@ -149,7 +157,7 @@ public class DrawingToolsTests : ProgramTest
         string clip = Clip25(150);
         using (User user = new User(trial, User.Says("Basic", "OK"), User.Says("OK"), User.Says("OK")))
         {
-            PlayBack pb = Start(user, clip);
+            PlayBack pb = Paused(user, clip);
             F<ToolStripMenuItem>(pb.Ucontrols[0], "strobeToolStripMenuItem").PerformClick();
             Press(pb, "ShowDrawingNow");
             Assert.Equal(4, user.Seen.Count);  // the trial's two dialogs, then a refusal each
@@ -163,7 +171,7 @@ public class DrawingToolsTests : ProgramTest
         string clip = Clip25(150);
         using (User user = new User(trial, elite))
         {
-            PlayBack pb = Start(user, clip);
+            PlayBack pb = Paused(user, clip);
             F<TrackBar>(pb, "BeginMoment").Value = 15;
             Call(pb, "BeginMoment_Scroll", pb, EventArgs.Empty);
             Seek(pb, 30);
@@ -185,7 +193,7 @@ public class DrawingToolsTests : ProgramTest
         string clip = Clip25(160), cam2 = Clip25(160, "swing_cam2.avi");
         using (User user = new User(trial, elite))
         {
-            PlayBack pb = Start(user, clip);
+            PlayBack pb = Paused(user, clip);
             Func<int[]> frames = () => pb.Ucontrols.Where(p => p.Visible).Select(p => (int)Math.Round(p.currentPos / p.frameLenMS)).ToArray();
             Press(pb, "Film1x4");
             Assert.Equal(new[] { 0, 40, 80, 120 }, frames());
@@ -206,7 +214,7 @@ public class DrawingToolsTests : ProgramTest
         Clip25(150, "swing_cam2.avi");
         using (User user = new User(trial, elite))
         {
-            PlayBack pb = Start(user, clip);
+            PlayBack pb = Paused(user, clip);
             F<CheckBox>(pb, "ShowVid2").Checked = true;
             PlayerControl p2 = pb.Ucontrols[1];
             F<RadioButton>(pb, "ZoomButton").Checked = true;
@@ -237,7 +245,7 @@ public class DrawingToolsTests : ProgramTest
         string clip = Clip25(150), art = Path.Combine(root, "ball.png");
         using (User user = new User(trial, elite))     // the picture dialog is closed unanswered
         {
-            PlayBack pb = Start(user, clip);
+            PlayBack pb = Paused(user, clip);
             Assert.Null(Draw(pb, "ImageButton", 40, 40, 40, 40));
             Assert.True(F<RadioButton>(pb, "Step").Checked);
         }
