@@ -13,22 +13,32 @@ using MotionViewII;
 using Xunit;
 
 /// <summary>
-/// The user at the keyboard: each modal window that opens is answered with the next answer, whose
+/// The user at the keyboard: each modal window, in the order they open, takes the next answer, whose
 /// words name (by Name or caption) what to check, select or click; with no answer left it is closed.
-/// Seen keeps each window's caption and texts. A window is answered once it holds its controls (Mono makes a
-/// message box's buttons only when it is on screen).
+/// An answer waits until the window holds what it names (Mono makes a message box's buttons only once
+/// it is on screen). Seen keeps each window's caption and texts, a message box's text too.
 /// </summary>
 public sealed class User : IDisposable
 {
     readonly Queue<string[]> answers;
-    readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 50 };
+    readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 10 };
+    readonly Dictionary<Form, string[]> pending = new Dictionary<Form, string[]>();
     readonly HashSet<Form> answered = new HashSet<Form>();
     public readonly List<string> Seen = new List<string>();
 
     public User(params string[][] answers)
     {
         this.answers = new Queue<string[]>(answers);
-        timer.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) if (f.Modal && f.Controls.Count > 0 && answered.Add(f)) Answer(f); };
+        timer.Tick += delegate
+        {
+            foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+            {
+                if (answered.Add(f))
+                    pending[f] = this.answers.Count > 0 ? this.answers.Dequeue() : null;
+                if (pending.ContainsKey(f) && Answer(f, pending[f]))
+                    pending.Remove(f);
+            }
+        };
         timer.Start();
     }
 
@@ -36,20 +46,28 @@ public sealed class User : IDisposable
 
     static IEnumerable<Control> All(Control c) { return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x))); }
 
-    void Answer(Form f)
+    static Control Named(Form f, string word)
     {
-        Seen.Add(f.Text + ": " + string.Join(" ", All(f).Select(c => c.Text)));
-        if (answers.Count == 0)
-        {
+        return All(f).FirstOrDefault(c => c.Name == word || c.Text.Replace("&", "") == word || (c is ListBox && ((ListBox)c).Items.Cast<object>().Any(i => ((ListBox)c).GetItemText(i) == word)));
+    }
+
+    bool Answer(Form f, string[] words)
+    {
+        if (words != null && words.Any(w => Named(f, w) == null))
+            return false;
+        Seen.Add(f.Text + ": " + f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f) + string.Join(" ", All(f).Select(c => c.Text)));
+        if (words == null)
             f.Close();
-            return;
-        }
-        foreach (string word in answers.Dequeue())
-            foreach (Control c in All(f).Where(c => c.Name == word || c.Text.Replace("&", "") == word || (c is ListBox && ((ListBox)c).Items.Cast<object>().Any(i => ((ListBox)c).GetItemText(i) == word))).Take(1).ToArray())
+        else
+            foreach (string word in words)
+            {
+                Control c = Named(f, word);
                 if (c is ListBox l) l.SelectedIndex = l.Items.Cast<object>().ToList().FindIndex(i => l.GetItemText(i) == word);
                 else if (c is RadioButton r) r.Checked = true;
                 else if (c is CheckBox b) b.Checked = true;
                 else if (c is Button k) k.PerformClick();
+            }
+        return true;
     }
 
     public void Dispose() { timer.Dispose(); }

@@ -28,24 +28,6 @@ public class ThumbsAndFilesTests : ProgramTest
 
     static string Full(string file) { return file == "" ? "" : Path.GetFullPath(file); }
 
-    // the user reads the next message box (Mono draws its text rather than holding it in a control) and presses the button
-    static Timer Reads(List<string> said, string button)
-    {
-        Timer t = new Timer() { Interval = 20 };
-        t.Tick += delegate
-        {
-            Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.GetType().Name == "MessageBoxForm" && x.Visible);
-            Button b = f == null ? null : f.Controls.OfType<Button>().FirstOrDefault(x => x.Text == button);
-            if (b == null)
-                return;
-            t.Stop();
-            said.Add(F<string>(f, "msgbox_text"));
-            b.PerformClick();
-        };
-        t.Start();
-        return t;
-    }
-
     // the user types into the next window's focused text field (kept in typed.Tag as it was offered) and presses its accept button
     static Timer Types(string text)
     {
@@ -130,13 +112,11 @@ public class ThumbsAndFilesTests : ProgramTest
     public void DeleteListsTheSiblingsAndOnlyOkDeletesThemClosedInTheirPlayers()
     {
         string take = Clip("take_cam1.avi", 90), take2 = Clip("take_cam2.avi", 90);
-        using (User user = new User(trial, elite, User.Says(), User.Says("OK")))
+        using (User user = new User(trial, elite, User.Says("Cancel"), User.Says("OK")))
         {
             PlayBack pb = Start(user, take);
-            List<string> said = new List<string>();
-            using (Reads(said, "Cancel"))
-                Choose(pb, "take_cam1.avi", "Delete File");
-            Assert.Equal("Delete: take_cam1.avi" + Environment.NewLine + Environment.NewLine + "Delete: take_cam2.avi?", said.Single());
+            Choose(pb, "take_cam1.avi", "Delete File");
+            Assert.Contains("Delete: take_cam1.avi" + Environment.NewLine + Environment.NewLine + "Delete: take_cam2.avi?", user.Seen[2]);
             Assert.True(File.Exists(take) && File.Exists(take2));
             Assert.Equal(take2, pb.Ucontrols[1].currentVideoFile);
 
