@@ -120,8 +120,7 @@ namespace MotionCapture2010
         /// <summary>
         /// Maps control pixels to video pixels. For example, with 1280×720 video in a 640×360
         /// control the factors are 2.0, so a click at (100,50) is reported as (200,100). The
-        /// factors are only refreshed on Resize, so they stay stale after a video-size change until
-        /// the next resize.
+        /// factors are refreshed on Resize and whenever the video size is set.
         /// </summary>
         private void MotionCapture2010_Resize(object sender, EventArgs e)
         {
@@ -964,6 +963,7 @@ namespace MotionCapture2010
                     {
                         MCAP_VideoWidth = axVideoGrabberNET1.RecordingWidth;
                         MCAP_VideoHeight = axVideoGrabberNET1.RecordingHeight;
+                        MotionCapture2010_Resize(this, EventArgs.Empty);
                         videoGrabberIsConnected = true;
                     }
                     else
@@ -976,6 +976,7 @@ namespace MotionCapture2010
             try
             {
                 axVideoGrabberNET1.Visible = false;
+                axVideoCapX1.Visible = true;
                 axVideoCapX1.CapFilename = videoFileName;
 
 
@@ -1034,6 +1035,7 @@ namespace MotionCapture2010
                                        out dropframes, out capturedMSecs, out i6);
                 MCAP_VideoWidth = width;
                 MCAP_VideoHeight = hight;
+                MotionCapture2010_Resize(this, EventArgs.Empty);
                 origVidW = width;
                 origVidH = hight;
                 axVideoCapX1.PreviewAudio = false;
@@ -1439,6 +1441,7 @@ namespace MotionCapture2010
             }
             MCAP_VideoWidth = Width;
             MCAP_VideoHeight = Height;
+            MotionCapture2010_Resize(this, EventArgs.Empty);
             axVideoCapX1.SetVideoFormat(MCAP_VideoWidth, MCAP_VideoHeight);
             axVideoCapX1.Preview = oldpreview;
         }

@@ -112,6 +112,7 @@ namespace MotionControl
 		public int numFrames { get { return axMotionPlayer1.MPL_NumFrames; } }
 		public double frameLenMS { get { return axMotionPlayer1.MPL_FrameLenMS; } }
 		public double currentPos { get { return axMotionPlayer1.MPL_CurrentPos; } }
+		public bool playerIsPlaying { get { return axMotionPlayer1.MPL_IsPlaying; } }
 		// the in and out points of the clip are the two range sliders
 		public int BeginFrame
 		{
@@ -521,6 +522,19 @@ namespace MotionControl
 		void OnMenuSelected(ToolStripMenuItem item)
 		{
 			MenuSelectedEvent?.Invoke(this, item);
+		}
+
+		// after a change of language: each caption of the menus, the items added to them and the context menu in the new one
+		public void translateMenus(Func<string, string> translate)
+		{
+			Action<ToolStripItemCollection> strip = null;
+			strip = items => { foreach (ToolStripItem i in items) { i.Text = translate(i.Text); if (i is ToolStripMenuItem m) strip(m.DropDownItems); } };
+			Action<Menu.MenuItemCollection> menu = null;
+			menu = items => { foreach (MenuItem i in items) { i.Text = translate(i.Text); menu(i.MenuItems); } };
+			strip(menuStrip1.Items);
+			if (ContextMenu != null)
+				menu(ContextMenu.MenuItems);
+			ProcessTranslation();
 		}
 
 		void ContextMenuClicked(object sender, EventArgs e)

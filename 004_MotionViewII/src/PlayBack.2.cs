@@ -975,7 +975,8 @@ namespace MotionViewII
                     int i = Convert.ToInt32(((Control)mpl).Tag) + 1;
                     ((Control)mpl).Parent.Text = Translate.microplayer + " #" + i.ToString();
                     foreach (PlayerControl p in Ucontrols)
-                        ((Control)p).TopLevelControl.BringToFront();
+                        if (((Control)p).TopLevelControl != this)
+                            ((Control)p).TopLevelControl.BringToFront();
                 }
             }
             adjustSplitters();

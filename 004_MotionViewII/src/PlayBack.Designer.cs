@@ -185,7 +185,7 @@ namespace MotionViewII
 			this.BottomMostSplitContainer.Panel2.Controls.Add(this.slidersTable);
 			this.BottomMostSplitContainer.FixedPanel = FixedPanel.Panel2;
 			this.BottomMostSplitContainer.Size = new Size(644, 678);
-			this.BottomMostSplitContainer.SplitterDistance = 448;
+			this.BottomMostSplitContainer.SplitterDistance = 350;
 			this.SplitBase.Dock = DockStyle.Fill;
 			this.SplitBase.Orientation = Orientation.Horizontal;
 			this.SplitBase.Panel1.Controls.Add(this.SplitVid1and2Base);
@@ -409,6 +409,7 @@ namespace MotionViewII
 			this.ShowDrawingAlways.Click += new EventHandler(this.ShowDrawingAlways_Click);
 			this.toolsFlow.Controls.Add(this.RevealAllDrawingsCB);
 			this.RevealAllDrawingsCB.Size = new Size(160, 24);
+			this.RevealAllDrawingsCB.Checked = true;
 			this.RevealAllDrawingsCB.CheckedChanged += new EventHandler(this.RevealAllDrawingsCB_CheckedChanged);
 			this.toolsFlow.Controls.Add(this.SnapShot);
 			this.SnapShot.Size = new Size(52, 24);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
@@ -6,6 +7,7 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Media;
+using System.Resources;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -316,8 +318,15 @@ namespace MotionViewII
             string lang = s.readSetting("Language", language);
             if (lang != language)
             {
+                // each caption of the language left to its key, so the players' menus follow
+                Dictionary<string, string> keys = new Dictionary<string, string>();
+                using (ResourceReader r = new ResourceReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Translate.resources")))
+                    foreach (DictionaryEntry d in r)
+                        keys[Translator.Translate.translate((string)d.Key)] = (string)d.Key;
                 language = lang;
                 ProcessTranslation();
+                foreach (PlayerControl p in Ucontrols)
+                    p.translateMenus(c => keys.ContainsKey(c) ? Translator.Translate.translate(keys[c]) : c);
             }
             SpeedBar_Scroll(null, null);
             VolumeBar_Scroll(null, null);
@@ -440,6 +449,8 @@ namespace MotionViewII
                     Step.Checked = true;
                 }
             }
+            else if (t == Translate.AudioTrigger)
+                audioTrigger.Show(this);
             else if (t == Translate.DC_ShowDataCollector)
                 showDataCollector(true);
             else if (t == Translate.StopWatchAndSpeed)
@@ -734,7 +745,8 @@ namespace MotionViewII
             for (int i = 1; i < Ucontrols.Length; i++)
                 Ucontrols[i].SetPosRelativeToSync(master.currentPos, BeginMoment.Value * master.frameLenMS);
             UpdateStatus(toolStripStatusLabel1.Text);
-            if (frame >= trackBar1.Maximum)
+            // player 1 may not start within its clip's last frames: the play ends there as at the end
+            if (frame >= trackBar1.Maximum || !master.playerIsPlaying)
                 PlayBack_VideoPlaybackEnded(master);
         }
 
@@ -892,7 +904,7 @@ namespace MotionViewII
             toolStripProgressBar1.Visible = false;
         }
 
-        // the export dialog names the new file beside the clip: the player's range alone, or the open players merged
+        // the export dialog names the new file beside the clip: the player's marked range alone, or the open players merged
         void handleFileExports(object sender, PlayerControl.PlayControlFileInfoClass e, exportOption option)
         {
             PlayPause.Checked = false;
@@ -907,14 +919,28 @@ namespace MotionViewII
             string target = Path.Combine(Path.GetDirectoryName(e.filename), name + ".avi");
             if (File.Exists(target) && MessageBox.Show(Translate.OverWriteExistingFile, "!", MessageBoxButtons.OKCancel) == DialogResult.Cancel)
                 return;
+            // written beside the target, which it replaces once done, so an open clip may be the target
+            string temp = Path.ChangeExtension(target, ".tmp.avi");
+            if (askAboutExportForm.MergeAll.Checked)
+                mergeVideos(temp);
+            else
+            {
+                // the marks hold for every player at its sync offset, as trimAllFiles reads them
+                PlayerControl p = (PlayerControl)sender;
+                trackBar1.Value = trackBar1.Maximum;
+                trackBar1_Scroll(null, null);
+                int endMS = (int)p.currentPos;
+                trackBar1.Value = trackBar1.Minimum;
+                trackBar1_Scroll(null, null);
+                if (!reEncodeVideo(e.filename, temp, (int)p.currentPos, endMS, "", true, 0))
+                    File.Delete(temp);
+            }
+            if (!File.Exists(temp))
+                return;
             closeFile(target);
             File.Delete(target);
-            if (askAboutExportForm.MergeAll.Checked)
-                mergeVideos(target);
-            else
-                reEncodeVideo(e.filename, target, (int)(e.startMoment * 1000), (int)(e.endMoment * 1000), "", true, 0);
-            if (File.Exists(target))
-                UpdateStatus(Path.GetFileName(target));
+            File.Move(temp, target);
+            UpdateStatus(Path.GetFileName(target));
         }
 
         // each step of the main slider over [begin, end), the players' area becomes a frame of the new file
@@ -977,6 +1003,8 @@ namespace MotionViewII
         // the players show again what they showed before the strip
         private void FilmStripNone_Click(object sender, EventArgs e)
         {
+            bool autoPlay = AutoPlayCheckBox.Checked;
+            AutoPlayCheckBox.Checked = false;
             if (processingFilmStrip)
                 for (int i = 1; i < Ucontrols.Length; i++)
                 {
@@ -985,6 +1013,7 @@ namespace MotionViewII
                         Ucontrols[i].OpenFile(beforeStrip[i]);
                 }
             processingFilmStrip = false;
+            AutoPlayCheckBox.Checked = autoPlay;
             adjustSplitters();
             trackBar1_Scroll(null, null);
         }

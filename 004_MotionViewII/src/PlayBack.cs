@@ -445,6 +445,7 @@ namespace MotionViewII
 					Ucontrols[0].createMenuItem("file", "---------------------------------", 4);
                 }
                 Ucontrols[0].createMenuItem("file", Translate.DC_ShowDataCollector, 6);
+                Ucontrols[0].createMenuItem("file", Translate.AudioTrigger, 7);
 
                 // WOODO ====================================
                 // Setup the player controls and their menus
@@ -732,6 +733,8 @@ namespace MotionViewII
             loadUserSettings();
 
             ColorButton.ForeColor = System.Drawing.Color.Red;
+            foreach (PlayerControl p in Ucontrols)
+                p.setDrawingColor(ColorButton.ForeColor);
 
             string url = getVendorLink();
             if (url != "")

@@ -5,6 +5,7 @@ namespace MotionViewII
     {
         static string T(string key) { return Translator.Translate.translate(key); }
         public static string AlphaSliderTip => T("AlphaSliderTip");
+        public static string AudioTrigger => T("AudioTrigger");
         public static string AutoPlay => T("AutoPlay");
         public static string AutoPlayTip => T("AutoPlayTip");
         public static string AutoRecord => T("AutoRecord");
