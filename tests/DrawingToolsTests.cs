@@ -132,7 +132,7 @@ public class DrawingToolsTests : ProgramTest
             Shape box = Draw(pb, "BoxButton", 40, 40, 80, 70);
             Draw(pb, "SelectButton", 60, 40, 60, 40);
             CheckBox all = F<CheckBox>(pb, "RevealAllDrawingsCB");
-            all.Checked = true;     // every shape shows already
+            Assert.True(all.Checked);     // every shape shows already
             Assert.False(p.vs.TemporalRendering);
             Seek(pb, 30);
             Press(pb, "ShowDrawingNow");
@@ -204,6 +204,7 @@ public class DrawingToolsTests : ProgramTest
             Assert.All(pb.Ucontrols.Skip(4), p => Assert.Equal(cam2, p.currentVideoFile));
             Press(pb, "FilmStripNone");
             Assert.Equal(new[] { clip, cam2 }, pb.Ucontrols.Where(p => p.Visible).Select(p => p.currentVideoFile));
+            Assert.Equal((true, false), (F<CheckBox>(pb, "AutoPlayCheckBox").Checked, F<CheckBox>(pb, "PlayPause").Checked));
         }
     }
 

@@ -58,8 +58,9 @@ public class MenusAndSettingsTests : ProgramTest
     [Fact]
     public void ASavedConfigurationLoadsBackTheLanguageAndTheCheckBoxes()
     {
-        string file = Path.Combine(root, "coach.resx");
-        using (User user = new User(trial, elite, User.Says(), User.Says(), User.Says("Cancel")))
+        string file = Path.Combine(root, "coach.resx"), german = Path.Combine(root, "german.resx"), de = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Translate.de.resources");
+        using (User user = new User(trial, elite, User.Says(), User.Says(), User.Says(), User.Says("Cancel")))
+        try
         {
             PlayBack pb = Start(user);
             PlayerControl p = pb.Ucontrols[0];
@@ -67,9 +68,18 @@ public class MenusAndSettingsTests : ProgramTest
             PickFile(p, Translate.Save_Configuration_As, file, "Save");
             Assert.True(File.Exists(file));
 
-            pb.language = "French";
+            // a configuration in German: the players' menus and the items added to them follow
+            using (System.Resources.ResourceWriter w = new System.Resources.ResourceWriter(de))
+            {
+                w.AddResource("file", "Datei");
+                w.AddResource("Load_Saved_Configuration", "Konfiguration laden");
+            }
+            using (System.Resources.ResXResourceWriter w = new System.Resources.ResXResourceWriter(german))
+                w.AddResource("Language", "German");
             reverse.Checked = true;
-            PickFile(p, Translate.Load_Saved_Configuration, file, "Open");
+            PickFile(p, Translate.Load_Saved_Configuration, german, "Open");
+            Assert.Equal("Datei", F<ToolStripMenuItem>(p, "FileToolStripMenuItem").Text);
+            PickFile(p, "Konfiguration laden", file, "Open");
             Assert.Equal("English", pb.language);
             Assert.False(reverse.Checked);
             ResourceManagerCtl.ResourceManagerCtl kept = new ResourceManagerCtl.ResourceManagerCtl() { pathToResxFile = Path.Combine(root, "data", exe, "settings.resx") };
@@ -80,6 +90,10 @@ public class MenusAndSettingsTests : ProgramTest
             Pick(p, "FileToolStripMenuItem", Translate.Load_Saved_Configuration);
             Assert.True(reverse.Checked);
             Assert.StartsWith("Open", user.Seen.Last());
+        }
+        finally
+        {
+            File.Delete(de);
         }
     }
 
@@ -221,9 +235,15 @@ public class MenusAndSettingsTests : ProgramTest
     [Fact]
     public void ToolTipsGoOffAndOnAndClosingReleasesTheCamerasAndKeepsTheSettings()
     {
+        using (System.Resources.ResXResourceWriter w = new System.Resources.ResXResourceWriter(Path.Combine(root, "data", exe, "settings.resx")))
+        {
+            w.AddResource("Language", "English");
+            w.AddResource("Color", Color.Yellow.ToArgb().ToString());
+        }
         using (User user = new User(trial, elite))
         {
             PlayBack pb = Start(user);
+            Assert.All(pb.Ucontrols, p => Assert.Equal(F<Button>(pb, "ColorButton").ForeColor, F<Color>(p, "currentColor")));   // the start colour
             CheckBox tips = F<CheckBox>(pb, "ShowTips");
             tips.Checked = false;
             Assert.False(F<ToolTip>(pb, "toolTip1").Active);

@@ -330,9 +330,13 @@ public class MotionCapture2010Tests : IDisposable
     {
         using (var m = new MC())
         {
-            m.MCAP_VideoWidth = 1280;
-            m.MCAP_VideoHeight = 720;
             m.Size = new System.Drawing.Size(640, 360);
+            // a local camera after a network one shows its video again; the scale follows the size the video is set to
+            m.MCAP_IPCameraURL = "rtsp://127.0.0.1:1/axis-media/media.amp";
+            Assert.True(m.MCAP_ConnectCamera(-1, F("ip.avi"), 25, false));
+            Assert.True(m.MCAP_ConnectCamera(0, F("a.avi"), 30, false));
+            Assert.True(Cap(m).Visible);
+            m.MCAP_SetVideoFormat(1, 1280, 720);
             var seen = new System.Collections.Generic.List<string>();
             m.MouseDown += (s, e) => seen.Add($"down {e.Button} {e.X},{e.Y}");
             m.MouseMove += (s, e) => seen.Add($"move {e.Button} {e.X},{e.Y}");

@@ -93,6 +93,8 @@ public class PlayBackTests : ProgramTest
             Assert.All(p.Skip(1), x => Assert.False(x.Visible));
             SplitContainer grid = F<SplitContainer>(pb, "SplitVid1and2Base"), bottom = F<SplitContainer>(pb, "SplitBase"), top = F<SplitContainer>(pb, "SplitVid1And2");
             Assert.Same(top.Panel1, p[0].Parent);
+            FlowLayoutPanel flow = F<FlowLayoutPanel>(pb, "controlsFlow");
+            Assert.All(flow.Controls.Cast<Control>(), c => Assert.InRange(c.Bottom, 0, flow.ClientSize.Height));
 
             F<CheckBox>(pb, "ShowVid2").Checked = true;
             F<CheckBox>(pb, "ShowVid3").Checked = true;

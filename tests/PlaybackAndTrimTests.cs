@@ -83,6 +83,11 @@ public class PlaybackAndTrimTests : ProgramTest
             Assert.Equal(55, Frame(p2));
             C<CheckBox>("AudioOnOff").Checked = false;
             Assert.All(pb.Ucontrols, p => Assert.Equal(0, p.volume));
+            // within its clip's last frames player 1 cannot start: the play ends at once
+            Mark(82, 90);
+            play.Checked = true;
+            Pump(() => !play.Checked);
+            Assert.False(play.Checked);
         }
     }
 
@@ -178,17 +183,19 @@ public class PlaybackAndTrimTests : ProgramTest
     }
 
     [Fact]
-    public void APlayersExportWritesItsMarkedRangeToTheFileNamedInTheDialog()
+    public void APlayersExportWritesItsMarkedRangeAtItsOffsetToTheFileNamedInTheDialogEvenItsOwn()
     {
-        using (User user = new User(trial, elite, User.Says("Export")))
+        using (User user = new User(trial, elite, User.Says("Export"), User.Says("OK")))
         {
             Open(user);
-            Mark(20, 70);
-            string target = Path.Combine(Path.GetDirectoryName(cam1), "take_cam1_export.avi");
-            Call(p1, "ExportToolStripMenuItem_Click", p1, EventArgs.Empty);
-            Assert.Equal(50, Frames(target));
+            SyncPlayer2(0, 20);
+            Mark(20, 90);
+            TextBox name = C<AskAboutExport>("askAboutExportForm").FileName;
+            name.TextChanged += delegate { name.Text = "take_cam2"; };
+            Call(p2, "ExportToolStripMenuItem_Click", p2, EventArgs.Empty);
+            Assert.Equal(50, Frames(cam2));   // its frames 40 to 90
             Assert.Equal(90, Frames(cam1));
-            Assert.Contains("take_cam1_export.avi", C<ToolStripStatusLabel>("toolStripStatusLabel1").Text);
+            Assert.Contains("take_cam2.avi", C<ToolStripStatusLabel>("toolStripStatusLabel1").Text);
         }
     }
 

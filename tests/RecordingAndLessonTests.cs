@@ -149,6 +149,8 @@ public class RecordingAndLessonTests : ProgramTest
         {
             PlayBack pb = Start(user);
             Connect(pb);
+            F<ToolStripMenuItem>(pb.Ucontrols[0], "FileToolStripMenuItem").DropDownItems.OfType<ToolStripMenuItem>().First(i => i.Text == Translate.AudioTrigger).PerformClick();
+            Assert.True(F<AudioTriggerForm>(pb, "audioTrigger").Visible);
             AudioTrigger.AudioTrigger trigger = F<AudioTriggerForm>(pb, "audioTrigger").audioTrigger1;
             try
             {
