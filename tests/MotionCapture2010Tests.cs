@@ -91,8 +91,15 @@ public class MotionCapture2010Tests : IDisposable
             Assert.True(m.MCAP_ConnectCamera(-1, F("clip.avi"), 25, false));
             Assert.Equal(State.Previewing, m.MCAP_CaptureState);
             Assert.Equal(F("clip.mp4"), m.MCAP_videoFileName);
+            Assert.False(m.MCAP_QueryCapturing());
             Assert.Equal(1, m.MCAP_StartCapture(0));
             Assert.Equal(State.Recording, m.MCAP_CaptureState);
+            // hiding and showing the live view keeps the recording
+            m.showHideLivePreview(false);
+            m.showHideLivePreview(true);
+            Pump(() => false, 200);
+            Assert.Equal(State.Recording, m.MCAP_CaptureState);
+            Assert.True(m.MCAP_QueryCapturing());
             m.MCAP_PauseCapture();
             Assert.Equal(State.Paused, m.MCAP_CaptureState);
             Assert.True(m.MCAP_ResumeCapture());
@@ -198,6 +205,9 @@ public class MotionCapture2010Tests : IDisposable
             Assert.Equal(2, done);
             Assert.InRange(sw.ElapsedMilliseconds, 1000, 3500);
             Assert.False(File.Exists(F("hung.avi")));
+            // a source that can't be read ends the trim at once
+            m.MCAP_TrimFile(F("missing.avi"), "", F("none.avi"), 0, 1000);
+            Assert.Equal(3, done);
         }
     }
 

@@ -72,13 +72,22 @@ public class RecordingAndLessonTests : ProgramTest
             Assert.Contains(F<ListView>(F<object>(pb, "thumbMaker"), "list").Items.Cast<ListViewItem>(), i => i.Text == Path.GetFileName(take));
             Assert.Equal(Color.LightGreen, record.BackColor);
 
+            // a take that ends while the window is hidden still gives back monitoring and AutoPlay
+            record.PerformClick();
+            pb.Visible = false;
+            Pump(() => !pb.CaptureVideo.IsRecording);
+            pb.Visible = true;
+            Assert.True(F<CheckBox>(pb, "AutoPlayCheckBox").Checked);
+            Assert.False(F<bool>(pb, "thumbRefreshInProgress"));
+            Assert.True(F<FileSystemWatcher>(pb, "fileSystemWatcher1").EnableRaisingEvents);
+
             record.PerformClick();
             Wait(1000);
             record.PerformClick();
             Assert.False(pb.CaptureVideo.IsRecording);
-            int frames = StandIns.AviHeader.Read(Takes()[1]).frames;
+            int frames = StandIns.AviHeader.Read(Takes()[2]).frames;
             Assert.InRange(frames, 25, 90);
-            Assert.Equal(Takes()[1], pb.Ucontrols[0].currentVideoFile.Replace('\\', '/'));
+            Assert.Equal(Takes()[2], pb.Ucontrols[0].currentVideoFile.Replace('\\', '/'));
         }
     }
 
@@ -181,6 +190,8 @@ public class RecordingAndLessonTests : ProgramTest
         using (User user = new User(trial, elite, User.Says("Resume"), User.Says("No")))
         {
             PlayBack pb = Start(user);
+            Directory.CreateDirectory(Lessons);
+            File.WriteAllText(Path.Combine(Lessons, "my lesson.wmv"), "kept");
             AtLessonDialog(pb, new[] { "lesson", "my lesson" }, new[] { "SaveMP4", "SaveButton" });
             using (Bitmap credits = new Bitmap(16, 9))
                 credits.Save(Path.Combine(root, "credits.jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
@@ -197,7 +208,8 @@ public class RecordingAndLessonTests : ProgramTest
             Wait(400);
             Btn(pb, "PauseLesson").PerformClick();
 
-            Assert.Equal(new[] { Path.Combine(Lessons, "my lesson.mp4") }, Directory.GetFiles(Lessons));
+            Assert.Equal(new[] { "my lesson.mp4", "my lesson.wmv" }, Directory.GetFiles(Lessons).Select(Path.GetFileName).OrderBy(f => f));
+            Assert.Equal("kept", File.ReadAllText(Path.Combine(Lessons, "my lesson.wmv")));
             var lesson = StandIns.AviHeader.Read(Path.Combine(Lessons, "my lesson.mp4"));
             Assert.Equal(852, lesson.width);
             Assert.InRange(lesson.frames, 34, 42); // with 3 s of credits

@@ -655,8 +655,8 @@ namespace MotionCapture2010
         /// <summary>
         /// startMS and endMS are converted to the seconds that RecompressEx takes, as the local
         /// names say. The hang timer, cancel flag and progress are reset before trimIsActive is set,
-        /// so the first progress tick sees a fresh state. Exceptions from RecompressEx are
-        /// swallowed, which leaves trimIsActive true until a progress or completion event arrives.
+        /// so the first progress tick sees a fresh state. An exception from RecompressEx is logged
+        /// and ends the trim at once with TrimComplete.
         /// </summary>
         public void MCAP_TrimFile(string SrcFileName, string SrcAudioFile, string DestFileName, int startMS, int endMS)
         {
@@ -673,9 +673,10 @@ namespace MotionCapture2010
             {
                 axVideoCapX2.RecompressEx(SrcFileName, SrcAudioFile, DestFileName, startSec, endSec);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                OnLogMessage("ERROR: " + ex.Message);
+                OnTrimComplete();
             }
         }
 
@@ -792,7 +793,9 @@ namespace MotionCapture2010
             {
                 if (videoGrabberIsConnected)
                 {
-                    MCAP_CaptureState = MCAP_CAPTURE_STATE.Connecting;
+                    // A recording under way keeps its state, so pause and end still reach it.
+                    if (MCAP_CaptureState < MCAP_CAPTURE_STATE.Recording)
+                        MCAP_CaptureState = MCAP_CAPTURE_STATE.Connecting;
                     axVideoGrabberNET1.StartPreview();
                 }
                 else if (axVideoCapX1.Connected)
@@ -821,7 +824,7 @@ namespace MotionCapture2010
         public bool MCAP_QueryCapturing()
         {
             if (videoGrabberIsConnected)
-                return true;
+                return MCAP_CaptureState >= MCAP_CAPTURE_STATE.Recording;
             bool state = axVideoCapX1.IsCapturing;
             return state;
         }

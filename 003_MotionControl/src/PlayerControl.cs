@@ -577,7 +577,7 @@ namespace MotionControl
 				trackBar1.Maximum = In;
 			if ( In >= trackBar1.Minimum && In <= trackBar1.Maximum )
 				trackBar1.Value = In;
-			if ( Out > trackBar3.Maximum && Out > trackBar1.Minimum )
+			if ( Out > trackBar3.Maximum && Out > trackBar3.Minimum )
 				trackBar3.Maximum = Out;
 			if ( Out >= trackBar3.Minimum && Out <= trackBar3.Maximum )
 				trackBar3.Value = Out;

@@ -197,9 +197,8 @@ namespace MotionViewII
                 return false;
 
             if (newName.Length == 0)
+            using (Rename RenameDlg = new Rename())
             {
-                Rename RenameDlg = new Rename();
-
                 RenameDlg.canceled = true;
                 String FileName = Path.GetFileNameWithoutExtension(origName);
                 RenameDlg.FileName.Text = FileName;
@@ -588,6 +587,13 @@ namespace MotionViewII
 
                 trackBar1.Focus();
             }
+            else
+            {
+                // hidden: file monitoring, thumbnail refreshes and AutoPlay come back all the same
+                processingNewlyRecordedFiles = thumbRefreshInProgress = false;
+                enableFileMonitoring(fileSystemWatcher1.Path);
+                AutoPlayCheckBox.Checked = recordInstead;
+            }
 
             endOfRecordIsProcessing = false;    // done processing
             // endOfRecordIsProcessing is cleared before this call, because the open handler
@@ -653,6 +659,7 @@ namespace MotionViewII
                 thumbMaker.viewerOnly = true;
                 String args = "\"" + thumbMaker.ThumbnailFolder + "\" \"" + activeFolder + "\"";
 
+                thumbnailCreatorProc?.Dispose();
                 thumbnailCreatorProc = System.Diagnostics.Process.Start(ThumbnailManager, args);
                 thumbMaker.refreshThumbs(activeFolder);
                 thumbTimer.Enabled = true;

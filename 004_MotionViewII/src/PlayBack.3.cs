@@ -320,9 +320,10 @@ namespace MotionViewII
                     Ucontrols[0].lessonProfile = profile;
                 toolStripProgressBar1.Value = 0;
                 toolStripProgressBar1.Visible = true;
-                // Compression always writes .wmv whatever format was chosen. The extension is
-                // swapped back after the MOV or MP4 re-encode.
-                outputFilename = Path.GetDirectoryName(outputFilename) + "\\" + Path.GetFileNameWithoutExtension(outputFilename) + ".wmv";
+                // Compression always writes .wmv whatever format was chosen; for MOV or MP4 a
+                // temporary .tmp.wmv, so a .wmv of the same name stays, re-encoded to the chosen name.
+                string chosenFilename = outputFilename;
+                outputFilename = Path.GetDirectoryName(outputFilename) + "\\" + Path.GetFileNameWithoutExtension(outputFilename) + (outputFilename.EndsWith(".wmv") ? ".wmv" : ".tmp.wmv");
                 // CompressLesson finishes asynchronously and signals by setting lessonFinalized.
                 // Until then the UI thread pumps messages, with the app disabled so clicks cannot
                 // start new work.
@@ -339,7 +340,7 @@ namespace MotionViewII
                 if (File.Exists(outputFilename) && askAboutLessonForm.SaveMOV.Checked)
                 {
                     string tempFile = outputFilename;
-                    outputFilename = Path.GetDirectoryName(tempFile) + "\\" + Path.GetFileNameWithoutExtension(tempFile) + ".mov";
+                    outputFilename = chosenFilename;
                     // Clears any file with the target name before re-encoding. The range 0 to
                     // 1000000000 covers the whole clip.
                     File.Delete(outputFilename);
@@ -350,7 +351,7 @@ namespace MotionViewII
                 else if (File.Exists(outputFilename) && askAboutLessonForm.SaveMP4.Checked)
                 {
                     string tempFile = outputFilename;
-                    outputFilename = Path.GetDirectoryName(tempFile) + "\\" + Path.GetFileNameWithoutExtension(tempFile) + ".mp4";
+                    outputFilename = chosenFilename;
                     File.Delete(outputFilename);
                     reEncodeVideo(tempFile, outputFilename, 0, 1000000000, "", true, lessonFPS);
                     File.Delete(tempFile);

@@ -190,6 +190,7 @@ namespace MotionViewII
                 // key to read. The default of 1 is returned when "mode" is absent.
                 var keyse = key.CreateSubKey(@"Software\GNU\ffdshow_enc");
                 var value = keyse.GetValue("mode", 1);
+                keyse.Close();
 
                 ap = new ActivatePrompt();
 
@@ -266,8 +267,8 @@ namespace MotionViewII
                 finally
                 {
 
-                    // keyse may still be the HKCU ffdshow key from above when this block throws
-                    // before reassignment. Closing it here covers both cases.
+                    // keyse may still be the HKCU ffdshow key, closed above, when this block throws
+                    // before reassignment; closing it again does nothing.
                     if (keyse != null)
                         keyse.Close();
                 }
@@ -771,9 +772,9 @@ namespace MotionViewII
                 hackVideoCapx.StretchMode = vcxStretchModeEnum.vcxSM_PanAndScan;
                 hackVideoCapx.PreviewAudio = false;
                 hackVideoCapx.SetAudioVolume(10);
-                axVideoCapX1.PlayerStart();
-                axVideoCapX1.PlayerStop();
-                axVideoCapX1.PlayerSetPos(0);
+                hackVideoCapx.PlayerStart();
+                hackVideoCapx.PlayerStop();
+                hackVideoCapx.PlayerSetPos(0);
             }
 
 
