@@ -41,7 +41,7 @@ public class MotionCapture2010Tests : IDisposable
     static int Pass(MC m, string command, ref int l1, ref int l2, ref int l3, string s2 = "") => m.MCAP_Passthrough(ref command, ref s2, ref l1, ref l2, ref l3);
 
     [Fact]
-    public void J3_ListsAreFilledFromTheDevices()
+    public void ListsAreFilledFromTheDevices()
     {
         AxVideoCapX.SetVideoDevices("Front", "Side");
         using (var m = new MC())
@@ -57,7 +57,7 @@ public class MotionCapture2010Tests : IDisposable
     }
 
     [Fact]
-    public void J4_LocalCameraConnectsWithItsFormatsAndDisconnects()
+    public void LocalCameraConnectsWithItsFormatsAndDisconnects()
     {
         using (var m = new MC())
         {
@@ -82,7 +82,7 @@ public class MotionCapture2010Tests : IDisposable
     }
 
     [Fact]
-    public void J5_NetworkCameraConnectsOnPreviewAndRecordsRtspToMp4()
+    public void NetworkCameraConnectsOnPreviewAndRecordsRtspToMp4()
     {
         using (var m = new MC())
         {
@@ -117,7 +117,7 @@ public class MotionCapture2010Tests : IDisposable
     }
 
     [Fact]
-    public void J6_LocalCaptureWithTimeLimitWritesFramesFromTimeAndRate()
+    public void LocalCaptureWithTimeLimitWritesFramesFromTimeAndRate()
     {
         using (var m = new MC())
         {
@@ -162,7 +162,7 @@ public class MotionCapture2010Tests : IDisposable
     }
 
     [Fact]
-    public void J7_TrimWritesTheRangeWithProgressThenOneCompletion()
+    public void TrimWritesTheRangeWithProgressThenOneCompletion()
     {
         AviHeader.Write(F("src.avi"), 320, 240, 30, 300);
         using (var m = new MC())
@@ -212,7 +212,7 @@ public class MotionCapture2010Tests : IDisposable
     }
 
     [Fact]
-    public void J8_PassthroughGivesLocalRangesAndSetsValues()
+    public void PassthroughGivesLocalRangesAndSetsValues()
     {
         using (var m = new MC())
         {
@@ -240,7 +240,7 @@ public class MotionCapture2010Tests : IDisposable
     }
 
     [Fact]
-    public void J8_PassthroughSendsPtzToTheNetworkCamera()
+    public void PassthroughSendsPtzToTheNetworkCamera()
     {
         var probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
@@ -272,7 +272,7 @@ public class MotionCapture2010Tests : IDisposable
     }
 
     [Fact]
-    public void J9_AudioDeviceFormatAndCompressionReachTheDevice()
+    public void AudioDeviceFormatAndCompressionReachTheDevice()
     {
         using (var m = new MC())
         {
@@ -299,7 +299,7 @@ public class MotionCapture2010Tests : IDisposable
     }
 
     [Fact]
-    public void J9_FlipOverlayFrameGrabAndVcrModeFollowTheDevice()
+    public void FlipOverlayFrameGrabAndVcrModeFollowTheDevice()
     {
         using (var m = new MC())
         {
@@ -336,7 +336,7 @@ public class MotionCapture2010Tests : IDisposable
     }
 
     [Fact]
-    public void J9_MouseAndKeysArriveScaledToTheVideo()
+    public void MouseAndKeysArriveScaledToTheVideo()
     {
         using (var m = new MC())
         {

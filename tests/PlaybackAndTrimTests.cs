@@ -6,7 +6,7 @@ using MotionViewII;
 using Xunit;
 using Timer = System.Windows.Forms.Timer;
 
-// J14 and J15: take_cam1 in player 1 and take_cam2 in player 2 played, stepped, synced, trimmed and exported
+// take_cam1 in player 1 and take_cam2 in player 2 played, stepped, synced, trimmed and exported
 public class PlaybackAndTrimTests : ProgramTest
 {
     string cam1, cam2;
