@@ -95,10 +95,10 @@ namespace IPCameraSelector
 		}
 
 		/// <summary>
-		/// These prefixes start out matching the designer default, where MjpgRB is checked.
+		/// The scheme and stream path start out matching the designer default, where MjpgRB is checked.
 		/// </summary>
-		string url1 = "http://";
-		string url2 = "axis-cgi/mjpg/video.cgi";
+		string urlScheme = "http://";
+		string streamPath = "axis-cgi/mjpg/video.cgi";
 
 		[Category("Action")]
 		[Description("Fires when a setting is changed that requires a camera reconnect.")]
@@ -231,13 +231,13 @@ namespace IPCameraSelector
 		{
 			if (MjpgRB.Checked)
 			{
-				url1 = "http://";
-				url2 = "axis-cgi/mjpg/video.cgi";
+				urlScheme = "http://";
+				streamPath = "axis-cgi/mjpg/video.cgi";
 			}
 			else
 			{
-				url1 = "rtsp://";
-				url2 = "axis-media/media.amp";
+				urlScheme = "rtsp://";
+				streamPath = "axis-media/media.amp";
 			}
 			buildUrl();
 		}
@@ -247,7 +247,7 @@ namespace IPCameraSelector
 			string uri = this.VideoStreamURLTB.Text;
 			if (AxisCamRB.Checked)
 			{
-				uri = url1 + this.AxisIPTextBox.Text + "/" + url2;
+				uri = urlScheme + this.AxisIPTextBox.Text + "/" + streamPath;
 				this.VideoStreamURLTB.Text = uri;
 			}
 			return uri;
