@@ -48,8 +48,8 @@ namespace MotionCapture2010
 
             this.Resize += new System.EventHandler(this.MotionCapture2010_Resize);
             axVideoCapX1.CaptureEnd += axVideoCapX1_CaptureEnd;
-            axVideoCapX2.RecompressProgress += new AxVIDEOCAPXLib._DVideoCapXEvents_RecompressProgressEventHandler(this.axVideoCapX1_RecompressProgress);
-            axVideoCapX2.RecompressCompleted += new System.EventHandler(this.axVideoCapX1_RecompressCompleted);
+            axVideoCapX2.RecompressProgress += new AxVIDEOCAPXLib._DVideoCapXEvents_RecompressProgressEventHandler(this.axVideoCapX2_RecompressProgress);
+            axVideoCapX2.RecompressCompleted += new System.EventHandler(this.axVideoCapX2_RecompressCompleted);
             axVideoCapX1.KeyPressEvent += new AxVIDEOCAPXLib._DVideoCapXEvents_KeyPressEventHandler(this.axVideoCapX1_KeyPressEvent);
             axVideoCapX1.MouseDownEvent += new AxVIDEOCAPXLib._DVideoCapXEvents_MouseDownEventHandler(this.axVideoCapX1_MouseDownEvent);
             axVideoCapX1.MouseMoveEvent += new AxVIDEOCAPXLib._DVideoCapXEvents_MouseMoveEventHandler(this.axVideoCapX1_MouseMoveEvent);
@@ -114,8 +114,7 @@ namespace MotionCapture2010
         {
             int ScaledX = (int)(e.X * ScaleFactorW);
             int ScaledY = (int)(e.Y * ScaleFactorH);
-            MouseEventArgs newargs = new MouseEventArgs(e.Button, 1, ScaledX, ScaledY, 0);
-            return newargs;
+            return new MouseEventArgs(e.Button, 1, ScaledX, ScaledY, 0);
         }
         /// <summary>
         /// Maps control pixels to video pixels. For example, with 1280×720 video in a 640×360
@@ -189,7 +188,7 @@ namespace MotionCapture2010
         public event TrimCompleteEvent TrimComplete;
 
 
-        private void axVideoCapX1_RecompressCompleted(object sender, EventArgs e)
+        private void axVideoCapX2_RecompressCompleted(object sender, EventArgs e)
         {
             OnTrimComplete();
         }
@@ -233,7 +232,7 @@ namespace MotionCapture2010
         /// trimIsActive was cleared is cancelled at once, so a finished or cancelled trim cannot
         /// restart its reporting.
         /// </summary>
-        private void axVideoCapX1_RecompressProgress(object sender, AxVIDEOCAPXLib._DVideoCapXEvents_RecompressProgressEvent e)
+        private void axVideoCapX2_RecompressProgress(object sender, AxVIDEOCAPXLib._DVideoCapXEvents_RecompressProgressEvent e)
         {
             if (!trimIsActive)
             {
@@ -348,14 +347,14 @@ namespace MotionCapture2010
                     if (_flipvideo)
                     {
                         axVideoCapX1.VideoFlip = 2;
-                        int oldflip = axVideoCapX1.VideoFlip;
+                        int appliedFlip = axVideoCapX1.VideoFlip;
 
                         if (axVideoCapX1.GetVideoDeviceName(axVideoCapX1.VideoDeviceIndex).ToLower().StartsWith("mq"))
                         {
-                            oldflip = 0;
+                            appliedFlip = 0;
                         }
 
-                        if (oldflip != 2)
+                        if (appliedFlip != 2)
                         {
                             axVideoCapX1.VideoFlip = 101;
                             axVideoCapX1.UseVideoFilter = VIDEOCAPXLib.vcxUseVideoFilterEnum.vcxUseVideoFilterVMRFilter;
@@ -456,11 +455,11 @@ namespace MotionCapture2010
                 }
 
                 string property = parts[1].ToLower().Replace("~magic", "");
-                int o1red = 0;
-                int o2green = 0;
-                int o3blue = 0;
+                int step = 0;
+                int defaultValue = 0;
+                int flags = 0;
 
-                switch (property.ToLower())
+                switch (property)
                 {
                     // s2 is appended to the PTZ query unescaped, so the caller must pass a value
                     // that is already URL-safe.
@@ -486,7 +485,7 @@ namespace MotionCapture2010
                         else
                         {
                             l3 = lastzoom;
-                            RetVal = axVideoCapX1.CameraControlGetRange(3, ref l1, ref l2, ref o1red, ref o2green, ref o3blue);
+                            RetVal = axVideoCapX1.CameraControlGetRange(3, ref l1, ref l2, ref step, ref defaultValue, ref flags);
                         }
                         break;
                     // lastzoom is updated even when the device call fails, so a later get may
@@ -503,7 +502,7 @@ namespace MotionCapture2010
                         break;
                     case "getfocusrange":
                         l3 = lastfocus;
-                        RetVal = axVideoCapX1.CameraControlGetRange(6, ref l1, ref l2, ref o1red, ref o2green, ref o3blue);
+                        RetVal = axVideoCapX1.CameraControlGetRange(6, ref l1, ref l2, ref step, ref defaultValue, ref flags);
                         break;
                     case "setfocusrange":
                         RetVal = axVideoCapX1.CameraControlSet(6, l1);
@@ -511,7 +510,7 @@ namespace MotionCapture2010
                         break;
                     case "getpanrange":
                         l3 = lastpan;
-                        RetVal = axVideoCapX1.CameraControlGetRange(0, ref l1, ref l2, ref o1red, ref o2green, ref o3blue);
+                        RetVal = axVideoCapX1.CameraControlGetRange(0, ref l1, ref l2, ref step, ref defaultValue, ref flags);
                         break;
                     case "setpanrange":
                         RetVal = axVideoCapX1.CameraControlSet(0, l1);
@@ -519,7 +518,7 @@ namespace MotionCapture2010
                         break;
                     case "gettiltrange":
                         l3 = lasttilt;
-                        RetVal = axVideoCapX1.CameraControlGetRange(1, ref l1, ref l2, ref o1red, ref o2green, ref o3blue);
+                        RetVal = axVideoCapX1.CameraControlGetRange(1, ref l1, ref l2, ref step, ref defaultValue, ref flags);
                         break;
                     case "settiltrange":
                         RetVal = axVideoCapX1.CameraControlSet(1, l1);
@@ -527,7 +526,7 @@ namespace MotionCapture2010
                         break;
                     case "getexposurerange":
                         l3 = lastexposure;
-                        RetVal = axVideoCapX1.CameraControlGetRange(4, ref l1, ref l2, ref o1red, ref o2green, ref o3blue);
+                        RetVal = axVideoCapX1.CameraControlGetRange(4, ref l1, ref l2, ref step, ref defaultValue, ref flags);
                         break;
                     case "setexposurerange":
                         RetVal = axVideoCapX1.CameraControlSet(4, l1);
@@ -535,7 +534,7 @@ namespace MotionCapture2010
                         break;
                     case "getbrightnessrange":
                         l3 = lastbrightness;
-                        RetVal = axVideoCapX1.GetVideoProcAmpValueRange(0, ref l1, ref l2, ref o1red, ref o2green);
+                        RetVal = axVideoCapX1.GetVideoProcAmpValueRange(0, ref l1, ref l2, ref step, ref defaultValue);
                         break;
                     case "setbrightnessrange":
                         axVideoCapX1.SetVideoProcAmp(0, l1);
@@ -544,7 +543,7 @@ namespace MotionCapture2010
                         break;
                     case "getgammarange":
                         l3 = lastgamma;
-                        RetVal = axVideoCapX1.GetVideoProcAmpValueRange(5, ref l1, ref l2, ref o1red, ref o2green);
+                        RetVal = axVideoCapX1.GetVideoProcAmpValueRange(5, ref l1, ref l2, ref step, ref defaultValue);
                         break;
                     case "setgammarange":
                         axVideoCapX1.SetVideoProcAmp(5, l1);
@@ -553,7 +552,7 @@ namespace MotionCapture2010
                         break;
                     case "getcontrastrange":
                         l3 = lastcontrast;
-                        RetVal = axVideoCapX1.GetVideoProcAmpValueRange(1, ref l1, ref l2, ref o1red, ref o2green);
+                        RetVal = axVideoCapX1.GetVideoProcAmpValueRange(1, ref l1, ref l2, ref step, ref defaultValue);
                         break;
                     case "setcontrastrange":
                         axVideoCapX1.SetVideoProcAmp(1, l1);
@@ -708,17 +707,17 @@ namespace MotionCapture2010
             }
 
             int width;
-            int hight;
+            int height;
             int numframes;
             int dropframes;
             int capturedMSecs;
             int i6;
 
-            axVideoCapX1.GetCapStatus(out width, out hight, out numframes,
+            axVideoCapX1.GetCapStatus(out width, out height, out numframes,
                                    out dropframes, out capturedMSecs, out i6);
             MCAP_ActualFramerate = axVideoCapX1.GetActualFrameRate();
             MCAP_VideoWidth = width;
-            MCAP_VideoHeight = hight;
+            MCAP_VideoHeight = height;
             MCAP_NumFrames = numframes;
             MCAP_DroppedFrames = dropframes;
             if (dropframes > 0)
@@ -752,12 +751,12 @@ namespace MotionCapture2010
             {
                 return;
             }
-            int i1, i2, i3, i4, i5, i6;
-            axVideoCapX1.GetCapStatus(out i1, out i2, out i3, out i4, out i5, out i6);
-            MCAP_VideoWidth = i1;
-            MCAP_VideoHeight = i2;
-            origVidW = i1;
-            origVidH = i2;
+            int width, height, i3, i4, i5, i6;
+            axVideoCapX1.GetCapStatus(out width, out height, out i3, out i4, out i5, out i6);
+            MCAP_VideoWidth = width;
+            MCAP_VideoHeight = height;
+            origVidW = width;
+            origVidH = height;
         }
 
         public bool MCAP_ShowCamFormat()
@@ -825,14 +824,12 @@ namespace MotionCapture2010
         {
             if (videoGrabberIsConnected)
                 return MCAP_CaptureState >= MCAP_CAPTURE_STATE.Recording;
-            bool state = axVideoCapX1.IsCapturing;
-            return state;
+            return axVideoCapX1.IsCapturing;
         }
 
         public bool MCAP_ConnectCamera(int camIndex, string videoFileName, int framesPerSecond, bool captureAudio)
         {
-            double fps = framesPerSecond;
-            return MCAP_ConnectCameraDouble(camIndex, videoFileName, fps, captureAudio);
+            return MCAP_ConnectCameraDouble(camIndex, videoFileName, framesPerSecond, captureAudio);
 
         }
 
@@ -1026,7 +1023,7 @@ namespace MotionCapture2010
                 Application.DoEvents();
 
                 int width;
-                int hight;
+                int height;
                 int numframes;
                 int dropframes;
                 int capturedMSecs;
@@ -1034,13 +1031,13 @@ namespace MotionCapture2010
 
                 // The size is read back after the format change because the device may not honour
                 // the requested width and height. The values read back become the effective size.
-                axVideoCapX1.GetCapStatus(out width, out hight, out numframes,
+                axVideoCapX1.GetCapStatus(out width, out height, out numframes,
                                        out dropframes, out capturedMSecs, out i6);
                 MCAP_VideoWidth = width;
-                MCAP_VideoHeight = hight;
+                MCAP_VideoHeight = height;
                 MotionCapture2010_Resize(this, EventArgs.Empty);
                 origVidW = width;
-                origVidH = hight;
+                origVidH = height;
                 axVideoCapX1.PreviewAudio = false;
                 axVideoCapX1.StretchMode = VIDEOCAPXLib.vcxStretchModeEnum.vcxStretchModeCropToFit;
                 axVideoCapX1.Preview = true;
@@ -1174,7 +1171,6 @@ namespace MotionCapture2010
             {
                 if (newFileName.Length > 0)
                 {
-                    string oldFileExtension = Path.GetExtension(newFileName);
                     string newFileExtension = (axVideoGrabberNET1.RecordingMethod == TxRecordingMethod.rmTraditionalAVI) ? ".avi" : ".mp4";
 
                     newFileName = Path.ChangeExtension(newFileName, newFileExtension);
@@ -1338,7 +1334,7 @@ namespace MotionCapture2010
             axVideoCapX1.VideoCodecIndex = codecIndex;
             axVideoCapX1.AudioCodecIndex = -1;
             string codecName = axVideoCapX1.GetVideoCodecName(codecIndex);
-            if (videoGrabberCodecsCB.Items.Contains((object)codecName))
+            if (videoGrabberCodecsCB.Items.Contains(codecName))
             {
                 axVideoGrabberNET1.CompressionMode = TxCompressionMode.cmMixed;
                 axVideoGrabberNET1.VideoCompressor = videoGrabberCodecsCB.Items.IndexOf(codecName);
@@ -1424,7 +1420,7 @@ namespace MotionCapture2010
                 int color = Convert.ToInt32(parts[1]);
                 axVideoCapX1.ColorFormat = color;
                 MCAP_ColorFormat = color;
-                if (wxh[0].ToString().Equals(Width.ToString()) && wxh[1].ToString().Equals(Height.ToString()))
+                if (wxh[0].Equals(Width.ToString()) && wxh[1].Equals(Height.ToString()))
                 {
                     axVideoCapX1.SetVideoFormatEx(MCAP_VideoFormatIndex >= 0 ? MCAP_VideoFormatIndex : 0);
                     Width = Convert.ToInt32(wxh[0]);
