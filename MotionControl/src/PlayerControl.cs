@@ -631,10 +631,9 @@ namespace MotionControl
 				handleMouseUp(me);
 			}
 
-			double tempMoment = (double)currentMoment;
-			axMotionPlayer1.MPL_SetPos(tempMoment);
+			axMotionPlayer1.MPL_SetPos(currentMoment);
 			
-			vs.CurrentMoment = (float)currentMoment;
+			vs.CurrentMoment = currentMoment;
 
 			updateVideoDetails();
 
@@ -656,7 +655,7 @@ namespace MotionControl
 			// at 40 ms per frame gives 2000 ms.
 			axMotionPlayer1.MPL_CurrentPos = frame * axMotionPlayer1.MPL_FrameLenMS;
 			axMotionPlayer1.MPL_CurrentFrame = frame;
-			handleSetMoment((float)((float)frame * (float)axMotionPlayer1.MPL_FrameLenMS));
+			handleSetMoment(frame * (float)axMotionPlayer1.MPL_FrameLenMS);
 		}
 
 		
@@ -744,10 +743,6 @@ namespace MotionControl
 			else
 				SyncPoint.Enabled = _enableSyncSlider;
 
-			string fileName = "";
-			if ( axMotionPlayer1.MPL_videoFileName != "" )
-				fileName = axMotionPlayer1.MPL_videoFileName;
-			
 			if ( !show )
 			{
 				// Hiding is delayed 2 s by the timer; an already running timer is not restarted,

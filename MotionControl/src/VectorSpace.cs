@@ -184,7 +184,7 @@ namespace VectorSpace
 			if (typing == null) return;
 			if (e.KeyChar == '\b')
 				typing.Text = typing.Text.Substring(0, Math.Max(0, typing.Text.Length - 1));
-			else if (e.KeyChar == (char)27)
+			else if (e.KeyChar == (char)Keys.Escape)
 				EndText();
 			else
 				typing.Text += e.KeyChar == '\r' ? '\n' : e.KeyChar;
