@@ -405,14 +405,14 @@ namespace MotionViewII
 
             // Only the master player's file is pushed into the file history and restarts
             // auto-reverse going forward.
-            if (((Control)pControl).Tag.ToString().Equals("0"))
+            if (pControl.Tag.ToString().Equals("0"))
             {
                 pushFileName(pControl.currentVideoFile);
                 AutoReverseGoingForward = true;
             }
             PreviewLive.Checked = false;
 
-            if (((Control)pControl).Tag.Equals("0"))
+            if (pControl.Tag.Equals("0"))
             {
                 #region master control file opened
                 // EndMoment.Value is set to 0 before the bounds change, so the old value cannot
@@ -428,7 +428,7 @@ namespace MotionViewII
 
                 foreach (PlayerControl p in Ucontrols)
                 {
-                    if (((Control)p).Tag.ToString() != "0")
+                    if (p.Tag.ToString() != "0")
                         p.SetPos(0);
                     p.masterVideoPosition = 0;
                     p.recalculateSyncMoment();
@@ -469,7 +469,7 @@ namespace MotionViewII
             }
 
             if (dataCollector != null)
-                dataCollector.dc_fileOpened(Convert.ToInt32(((Control)pControl).Tag), pControl.currentVideoFile, processingNewlyRecordedFiles);
+                dataCollector.dc_fileOpened(Convert.ToInt32(pControl.Tag), pControl.currentVideoFile, processingNewlyRecordedFiles);
 
 
             // During end-of-recording handling the final step is left out here;
@@ -483,7 +483,7 @@ namespace MotionViewII
             if (mpl.currentVideoFile == "")
                 return;
 
-            if (((Control)mpl).Tag.ToString() == "0")
+            if (mpl.Tag.ToString() == "0")
             {
                 AutoSeek_SelectedIndexChanged(null, null);
             }
@@ -525,9 +525,9 @@ namespace MotionViewII
             processingNewlyRecordedFiles = true;
             PlaybackCaptureBtn.Tag = Translate.record;
             disableFileMonitoring();
-            killTumbnailMaker();
+            killThumbnailMaker();
             thumbRefreshInProgress = true;
-            bool recordInstead = AutoPlayCheckBox.Checked;
+            bool savedAutoPlay = AutoPlayCheckBox.Checked;
             AutoPlayCheckBox.Checked = false;
             if (Visible)
             {
@@ -540,7 +540,7 @@ namespace MotionViewII
                 }
                 PlaybackCaptureBtn.Invalidate();
 
-                if (recordInstead)
+                if (savedAutoPlay)
                 {
                     // The camera preview panels are given back to their fixed panels before the
                     // recorded file opens in player 0.
@@ -553,7 +553,7 @@ namespace MotionViewII
                     this.CaptureVideo.Cam[6].VideoPanel.Parent = Cam7Panel;
                     this.CaptureVideo.Cam[7].VideoPanel.Parent = Cam8Panel;
 
-                    ((Control)Ucontrols[0]).Visible = false;
+                    Ucontrols[0].Visible = false;
                     if (File.Exists(CaptureVideo.Cam[0].lastFileCaptured))
                     {
                         PlayerControl.PlayControlFileInfoClass t = new PlayerControl.PlayControlFileInfoClass();
@@ -563,7 +563,7 @@ namespace MotionViewII
 
                         PlayBack_FileConvertEvent(Ucontrols[0], t);
                     }
-                    ((Control)Ucontrols[0]).Visible = true;
+                    Ucontrols[0].Visible = true;
 
                 }
 
@@ -573,7 +573,7 @@ namespace MotionViewII
                 if (PreviewContainerPanel.Visible)
                     updateThumbList(lastFolderOpened, false);
                 UpdateStatus(toolStripStatusLabel1.Text);
-                AutoPlayCheckBox.Checked = recordInstead;
+                AutoPlayCheckBox.Checked = savedAutoPlay;
 
                 if (AutoPlayCheckBox.Checked)
                 {
@@ -592,7 +592,7 @@ namespace MotionViewII
                 // hidden: file monitoring, thumbnail refreshes and AutoPlay come back all the same
                 processingNewlyRecordedFiles = thumbRefreshInProgress = false;
                 enableFileMonitoring(fileSystemWatcher1.Path);
-                AutoPlayCheckBox.Checked = recordInstead;
+                AutoPlayCheckBox.Checked = savedAutoPlay;
             }
 
             endOfRecordIsProcessing = false;    // done processing
@@ -619,9 +619,9 @@ namespace MotionViewII
         /// Kills a running thumbnail creator, waiting up to 3 s. The reference is cleared only if
         /// the process really exited.
         /// </summary>
-        private void killTumbnailMaker()
+        private void killThumbnailMaker()
         {
-            /// kill tumbnail maker, if it is running
+            /// kill thumbnail maker, if it is running
             if (thumbnailCreatorProc != null)
                 if (!thumbnailCreatorProc.HasExited)
                 {
@@ -646,21 +646,21 @@ namespace MotionViewII
             if (!PreviewContainerPanel.Visible)
                 return;
 
-            killTumbnailMaker();
+            killThumbnailMaker();
             // The watcher is off during the rebuild, because writing thumbnails would trigger it
             // again.
             disableFileMonitoring();
             thumbRefreshInProgress = true;
             bool savedViewOnly = thumbMaker.viewerOnly;
-            String ThumbnailManager = Application.StartupPath + "\\ThumbnailCreator.exe";
+            String thumbnailCreatorPath = Application.StartupPath + "\\ThumbnailCreator.exe";
 
-            if (!BuildThumbsSynchronously && File.Exists(ThumbnailManager))
+            if (!BuildThumbsSynchronously && File.Exists(thumbnailCreatorPath))
             {
                 thumbMaker.viewerOnly = true;
                 String args = "\"" + thumbMaker.ThumbnailFolder + "\" \"" + activeFolder + "\"";
 
                 thumbnailCreatorProc?.Dispose();
-                thumbnailCreatorProc = System.Diagnostics.Process.Start(ThumbnailManager, args);
+                thumbnailCreatorProc = System.Diagnostics.Process.Start(thumbnailCreatorPath, args);
                 thumbMaker.refreshThumbs(activeFolder);
                 thumbTimer.Enabled = true;
             }
@@ -668,14 +668,14 @@ namespace MotionViewII
             else
             {
                 thumbTimer.Enabled = false;
-                String sSituation = toolStripStatusLabel1.Text;
+                String savedStatus = toolStripStatusLabel1.Text;
                 UpdateStatus(Translate.BuildingThumbnails);
                 setAppEnabled(false);
                 thumbMaker.viewerOnly = false;
                 thumbMaker.clearAllThumbnails();
                 thumbMaker.refreshThumbs(activeFolder);
                 setAppEnabled(true);
-                UpdateStatus(sSituation);
+                UpdateStatus(savedStatus);
             }
             thumbMaker.viewerOnly = savedViewOnly;
             // hook up the fileListMonitoring that will automatically rebuild whenever there's a file change in the folder
@@ -913,9 +913,9 @@ namespace MotionViewII
         private void updateTrackBar()
         {
             BeginMoment.Minimum = 0;
-            BeginMoment.Maximum = (int)(userControl1.numFrames);
+            BeginMoment.Maximum = userControl1.numFrames;
             EndMoment.Minimum = 0;
-            EndMoment.Maximum = (int)(userControl1.numFrames);
+            EndMoment.Maximum = userControl1.numFrames;
 
             trackBar1.Minimum = 0;
             if (trackBar1.Maximum != (EndMoment.Value - BeginMoment.Value))
@@ -963,7 +963,7 @@ namespace MotionViewII
             ribbonVideoCB8.Checked = ShowVid8.Checked;
 
 
-            ((Control)mpl).Visible = PlayerButtonEnabled;
+            mpl.Visible = PlayerButtonEnabled;
 
             if (!PlayerButtonEnabled)
             {
@@ -979,11 +979,11 @@ namespace MotionViewII
 
                 if (UnDock.Checked)
                 {
-                    int i = Convert.ToInt32(((Control)mpl).Tag) + 1;
-                    ((Control)mpl).Parent.Text = Translate.microplayer + " #" + i.ToString();
+                    int i = Convert.ToInt32(mpl.Tag) + 1;
+                    mpl.Parent.Text = Translate.microplayer + " #" + i.ToString();
                     foreach (PlayerControl p in Ucontrols)
-                        if (((Control)p).TopLevelControl != this)
-                            ((Control)p).TopLevelControl.BringToFront();
+                        if (p.TopLevelControl != this)
+                            p.TopLevelControl.BringToFront();
                 }
             }
             adjustSplitters();
@@ -1038,15 +1038,15 @@ namespace MotionViewII
 
             SplitVid1and2Base.Panel2Collapsed = !ShowVid3.Checked && !ShowVid4.Checked;
             if (!SplitVid1and2Base.Panel2Collapsed)
-                SplitVid1and2Base.SplitterDistance = (int)(SplitVid1and2Base.Width / 2);
+                SplitVid1and2Base.SplitterDistance = SplitVid1and2Base.Width / 2;
             SplitVid1And2.Panel2Collapsed = !ShowVid2.Checked;
             if (ShowVid2.Checked)
-                SplitVid1And2.SplitterDistance = (int)(SplitVid1And2.Width / 2);
+                SplitVid1And2.SplitterDistance = SplitVid1And2.Width / 2;
 
             SplitVid3And4.Panel1Collapsed = !ShowVid3.Checked;
             SplitVid3And4.Panel2Collapsed = !ShowVid4.Checked;
             if (ShowVid3.Checked && ShowVid4.Checked)
-                SplitVid3And4.SplitterDistance = (int)(SplitVid3And4.Width / 2);
+                SplitVid3And4.SplitterDistance = SplitVid3And4.Width / 2;
             else if (ShowVid3.Checked || ShowVid4.Checked)
                 SplitVid1and2Base.SplitterDistance = (int)(SplitVid1and2Base.Width * .66);
 
@@ -1054,23 +1054,23 @@ namespace MotionViewII
             {
                 SplitBase.Panel2Collapsed = false;
                 if (SplitBase.Height > 100)
-                    SplitBase.SplitterDistance = (int)(SplitBase.Height / 2);
+                    SplitBase.SplitterDistance = SplitBase.Height / 2;
             }
             else if (SplitBase.Height > 100)
-                SplitBase.SplitterDistance = (int)(SplitBase.Height);
+                SplitBase.SplitterDistance = SplitBase.Height;
 
             SplitVid5And6Base.Panel2Collapsed = !ShowVid7.Checked && !ShowVid8.Checked;
             if (!SplitVid5And6Base.Panel2Collapsed)
-                SplitVid5And6Base.SplitterDistance = (int)(SplitVid5And6Base.Width / 2);
+                SplitVid5And6Base.SplitterDistance = SplitVid5And6Base.Width / 2;
             SplitVid5and6.Panel2Collapsed = !ShowVid6.Checked;
             if (ShowVid6.Checked)
-                SplitVid5and6.SplitterDistance = (int)(SplitVid5and6.Width / 2);
+                SplitVid5and6.SplitterDistance = SplitVid5and6.Width / 2;
 
 
             SplitVid7and8.Panel1Collapsed = !ShowVid7.Checked;
             SplitVid7and8.Panel2Collapsed = !ShowVid8.Checked;
             if (ShowVid7.Checked && ShowVid8.Checked)
-                SplitVid7and8.SplitterDistance = (int)(SplitVid7and8.Width / 2);
+                SplitVid7and8.SplitterDistance = SplitVid7and8.Width / 2;
             else if (ShowVid7.Checked || ShowVid8.Checked)
                 SplitVid5And6Base.SplitterDistance = (int)(SplitVid5And6Base.Width * .66);
 

@@ -706,7 +706,7 @@ namespace MotionViewII
                 // The end is recorded only for players with a file, but every player is added so
                 // list indexes match Ucontrols.
                 if (movie.filename != "")
-                    movie.endMoment = (double)u.currentPos / 1000;
+                    movie.endMoment = u.currentPos / 1000;
                 filesToCopy.Add(movie);
             }
             // Moving to the minimum gives each player's start position in the same order.
@@ -716,7 +716,7 @@ namespace MotionViewII
                 int spot = 0;
                 foreach (MotionControl.PlayerControl u in Ucontrols)
                 {
-                    filesToCopy[spot].startMoment = (double)u.currentPos / 1000;
+                    filesToCopy[spot].startMoment = u.currentPos / 1000;
                     spot++;
                 }
 
@@ -731,7 +731,7 @@ namespace MotionViewII
                 // counts down from 7. This assumes eight players.
                 filesToCopy.Reverse();
 
-                spot = (int)7;
+                spot = 7;
                 foreach (PlayerControl.PlayControlFileInfoClass pc in filesToCopy)
                 {
                     if (pc.filename != "")
@@ -741,7 +741,7 @@ namespace MotionViewII
                     }
                     spot--;
                 }
-                spot = (int)7;
+                spot = 7;
                 foreach (PlayerControl.PlayControlFileInfoClass pc in filesToCopy)
                 {
                     // Reopens only files that still exist after trimming, each in its original

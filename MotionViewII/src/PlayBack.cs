@@ -172,9 +172,9 @@ namespace MotionViewII
 
                 int j = 0;
                 // search for ffdshow - "Settings for ffdshow Video Encoder"
-                foreach (string st2 in Ucontrols[0].axMotionCapture1.MCAP_CodecList)
+                foreach (string codecName in Ucontrols[0].axMotionCapture1.MCAP_CodecList)
                 {
-                    if (st2.ToLower().Contains("ffdshow video codec"))
+                    if (codecName.ToLower().Contains("ffdshow video codec"))
                     {
                         axVideoCapX1.VideoCodecIndex = j;
                         break;
@@ -188,9 +188,9 @@ namespace MotionViewII
                 var key = Registry.CurrentUser;           // WOODO PART 3, Begin: Do it to Ensure ffdshow pop opens mode field when starting
                 // CreateSubKey opens the key, or creates it when missing, so GetValue always has a
                 // key to read. The default of 1 is returned when "mode" is absent.
-                var keyse = key.CreateSubKey(@"Software\GNU\ffdshow_enc");
-                var value = keyse.GetValue("mode", 1);
-                keyse.Close();
+                var subKey = key.CreateSubKey(@"Software\GNU\ffdshow_enc");
+                subKey.GetValue("mode", 1);
+                subKey.Close();
 
                 ap = new ActivatePrompt();
 
@@ -241,24 +241,24 @@ namespace MotionViewII
                 audioTrigger = new AudioTriggerForm(this);       // WOODO PART 4
                 audioTrigger.audioTrigger1.AudioTriggerEvent += new AudioTrigger.AudioTrigger.AudioTriggerDetected(axAudioTrigger1_AudioTriggerEvent);
 
-                string  st3;
+                string  defaultRootFolder;
 
                 // specify default folder
-                st3 = Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "/") + "VideosForAnalysis";
+                defaultRootFolder = Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "/") + "VideosForAnalysis";
                 if (rebrandingFolder.ToLower().Contains("ecoach"))
                 {
-                    st3 = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\OSCVideoFiles";
+                    defaultRootFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\OSCVideoFiles";
                 }
-                rootFolder = st3;
+                rootFolder = defaultRootFolder;
                 try
                 {
                     // retrieve key for preferred folder
                     key = Registry.LocalMachine;
                     // A machine-wide RootFolder setting overrides the default folder. If the key
-                    // is missing or cannot be read, rootFolder stays st3.
-                    keyse = key.OpenSubKey(@"Software\" + myBaseName + @"\settings");
-                    if (keyse != null)
-                        rootFolder = (string)keyse.GetValue("RootFolder", st3);
+                    // is missing or cannot be read, rootFolder stays defaultRootFolder.
+                    subKey = key.OpenSubKey(@"Software\" + myBaseName + @"\settings");
+                    if (subKey != null)
+                        rootFolder = (string)subKey.GetValue("RootFolder", defaultRootFolder);
 
                 }
                 catch
@@ -267,10 +267,10 @@ namespace MotionViewII
                 finally
                 {
 
-                    // keyse may still be the HKCU ffdshow key, closed above, when this block throws
+                    // subKey may still be the HKCU ffdshow key, closed above, when this block throws
                     // before reassignment; closing it again does nothing.
-                    if (keyse != null)
-                        keyse.Close();
+                    if (subKey != null)
+                        subKey.Close();
                 }
 
                 // This collapses doubled backslashes from the registry value. It also shortens a
@@ -543,12 +543,12 @@ namespace MotionViewII
                 // 10) means skip n. Index 0 is the default in both lists.
                 for (int i = 1; i < 61; i++)
                     AutoSeek.Items.Add(Translate.final + " " + i.ToString() + " " + Translate.secs);
-                AutoSeek.SelectedIndex = (0);
+                AutoSeek.SelectedIndex = 0;
                 AutoSkip.Items.Clear();
                 AutoSkip.Items.Add(Translate.PlayAll);
                 for (int i = 1; i < 11; i++)
                     AutoSkip.Items.Add(Translate.Skip + " " + i.ToString());
-                AutoSkip.SelectedIndex = (0);
+                AutoSkip.SelectedIndex = 0;
 
 
 
