@@ -23,7 +23,6 @@ namespace MotionViewII
 {
     public partial class PlayBack : C1RibbonForm, DataCollectorToPlayer
     {
-        #region new code
 
         /// <summary>
         /// Ticks until the trial ends. It starts with a 1 ms interval: the first tick records the
@@ -1085,7 +1084,6 @@ namespace MotionViewII
         {
             adjustSplitters();
         }
-        #endregion
         #endregion
 
 
